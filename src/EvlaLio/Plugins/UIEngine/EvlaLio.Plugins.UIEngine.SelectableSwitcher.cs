@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EvlaLio.Plugins.UIEngine
+{
+    /// <summary>
+    /// Component with no members.
+    /// </summary>
+    public class SelectableSwitcher : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using EvlaLio;
+using UnityEngine;
+using System.Text;
+using System.IO;
+
+namespace EvlaLio.RandomNameLibrayGenerate{
+    /// <summary>
+    /// Editor helper that builds a list of random two-character Chinese names and writes it as
+    /// JSON.
+    /// </summary>
+    public class RandomNameLibrayGenerater : MonoBehaviour
+    {
+        public string outputFolder;
+        public string outputName = "New Library";
+        public string path {
+            get {
+                return outputFolder + "/" + outputName + ".json";
+            }
+        }
+
+        /// <summary>
+        /// Encoding.GetEncoding("utf-8") yields UTF-8 with a byte-order mark, so the written file
+        /// starts with one.
+        /// </summary>
+        public Encoding encoding = Encoding.GetEncoding("utf-8");
+        public List<string> library = new List<string>();
+        public string newName;
+
+        public string newName2;
+
+
+
+        public void ReloadLibraryFromJson() {
+        }
+        public void ReGenerateLibrary(int count) {
+            library.Clear();
+            for (int i = 0; i < count; i++) {
+                // Duplicates are not filtered out.
+                library.Add(ExtendFun.GenerateChineseWord(2));
+            }
+        }
+        public void GenerateNewName() {
+            newName = ExtendFun.GenerateChineseWord(2);
+        }
+        /// <summary>
+        /// Replaces the character at index. An index past the end appends one character instead,
+        /// whatever the gap.
+        /// </summary>
+        public void GenerateNameByIndex(int index) {
+            if (index >= newName2.Length) {
+                //补齐缺少的
+                char t = ExtendFun.GenerateChineseWord(1)[0];
+                // Throws if newName2 is null.
+                newName2 += t;
+            } else {
+                string _str = "";
+                char t = ExtendFun.GenerateChineseWord(1)[0];
+                for (int i = 0; i < newName2.Length; i++) {
+                    if (i != index) {
+                        _str += newName2[i];
+                    } else {
+                        _str += t;
+                    }
+                }
+                newName2 = _str;
+            }
+            
+
+        }
+        public void AddNewNameToLibrary() {
+            if (!string.IsNullOrEmpty(newName)) {
+                library.Add(newName);
+            }
+        }
+        public void WriteToJsonFile() {
+            string js = ExtendFun.SerializeObject(library);
+
+            // FileMode.Create overwrites an existing file; the folder must already exist.
+            using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write)) {
+
+                using (TextWriter tw = new StreamWriter(fs, encoding)) {
+                    tw.Write(js);
+                }
+            }
+        }
+
+
+    }
+}
