@@ -1,7 +1,6 @@
 using DG.Tweening;
 using EvlaLio.Plugins.EIPoolSystem;
 using EvlaLio.Plugins.UIEngine;
-using EvlaLio.Plugins.UtilityUI;
 using UnityEngine;
 public class JumpText : MonoBehaviour
 {

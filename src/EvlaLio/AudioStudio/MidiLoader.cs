@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using Sanford.Multimedia.Midi;
 using UnityEngine;
 using DG.Tweening;
-using Debug = DDebug.Debug;
-using Void = LanguageUtil.Void;
 using UnityEngine.Events;
 
 namespace EvlaLio.AudioStudio {

@@ -39,9 +39,9 @@ namespace EvlaLio.FactorySystem
 
         public bool GetCanWork()
         {
-            // Uses Unity's Object-to-bool conversion: true only when an item is set and not
-            // destroyed.
-            return _store.itemDatas;
+            // Uses Unity's Object-to-bool conversion: true only when the input node offers an
+            // item that is not destroyed.
+            return InputNode.output.itemDatas;
         }
     }
 }

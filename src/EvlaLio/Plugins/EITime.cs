@@ -33,7 +33,7 @@ namespace EvlaLio.Plugins
 
 
 
-        static string url = "http://game-config.example/app.php/user/get2048Conf";
+        public static string url = "http://game-config.example/app.php/user/get2048Conf";
         /// <summary>
         /// Async void: callers cannot await it and learn the result only through callBack, called
         /// with true on success or false on error.

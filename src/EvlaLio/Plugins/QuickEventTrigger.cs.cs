@@ -62,7 +62,7 @@ namespace EvlaLio.Plugins
 		/// <summary>
 		/// Every matching entry fires, in list order.
 		/// </summary>
-		private void TriggerEvents(TriggerType type = TriggerType.OnEnable)
+		public void TriggerEvents(TriggerType type = TriggerType.OnEnable)
 		{
 			foreach (var item in this.events)
 			{
@@ -174,6 +174,9 @@ namespace EvlaLio.Plugins
 			OnPointerEnter,
 			OnPointerExit,
 			OnClickAnyWhere,
+			OnGameAwake,
+			OnGameStart,
+			OnGameUpdate,
 		}
 
 		[System.Serializable]

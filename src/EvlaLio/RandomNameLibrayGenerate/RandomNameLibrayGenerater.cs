@@ -37,11 +37,11 @@ namespace EvlaLio.RandomNameLibrayGenerate{
             library.Clear();
             for (int i = 0; i < count; i++) {
                 // Duplicates are not filtered out.
-                library.Add(ExtendFun.GenerateChineseWord(2));
+                library.Add(EIExtension.GenerateChineseWord(2));
             }
         }
         public void GenerateNewName() {
-            newName = ExtendFun.GenerateChineseWord(2);
+            newName = EIExtension.GenerateChineseWord(2);
         }
         /// <summary>
         /// Replaces the character at index. An index past the end appends one character instead,
@@ -50,12 +50,12 @@ namespace EvlaLio.RandomNameLibrayGenerate{
         public void GenerateNameByIndex(int index) {
             if (index >= newName2.Length) {
                 //补齐缺少的
-                char t = ExtendFun.GenerateChineseWord(1)[0];
+                char t = EIExtension.GenerateChineseWord(1)[0];
                 // Throws if newName2 is null.
                 newName2 += t;
             } else {
                 string _str = "";
-                char t = ExtendFun.GenerateChineseWord(1)[0];
+                char t = EIExtension.GenerateChineseWord(1)[0];
                 for (int i = 0; i < newName2.Length; i++) {
                     if (i != index) {
                         _str += newName2[i];
@@ -74,7 +74,7 @@ namespace EvlaLio.RandomNameLibrayGenerate{
             }
         }
         public void WriteToJsonFile() {
-            string js = ExtendFun.SerializeObject(library);
+            string js = EIExtension.SerializeObject(library);
 
             // FileMode.Create overwrites an existing file; the folder must already exist.
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write)) {

@@ -39,6 +39,7 @@ namespace EvlaLio.Games.YI2048
         public NewGamePanel NewGamePanel;
         public HandBookPanel handBookPanel;
         public StarGrid starGrid;
+        public JSZPanel jSZ;
 
         public MergableCard[] classicModel_cardPres;
         public MergableCard[] companyModel_cardPres;
@@ -569,9 +570,20 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public void RefreshStar()
         {
-            int pLevel = level;
-            int pStarMaxCount = 1;
-            int turnLevel = 0;
+            GetStarCountMaxCountTurn(level, out int pLevel, out int pStarMaxCount, out int turnLevel);
+            starGrid.SetStarCount(pLevel, pStarMaxCount);
+
+            string_turnName = GetTurnNameByTurnIndex(turnLevel);
+            if (text_trunName)
+            {
+                text_trunName.text = string_turnName;
+            }
+        }
+        public void GetStarCountMaxCountTurn(int level, out int pLevel, out int pStarMaxCount, out int turnLevel)
+        {
+            pLevel = level;
+            pStarMaxCount = 1;
+            turnLevel = 0;
             // The test uses a strict greater-than, so a row that is exactly filled stays as the
             // current row. Level 3, for example, gives 2 of 2 stars on turn 1 rather than 0 of 3
             // on turn 2.
@@ -581,13 +593,6 @@ namespace EvlaLio.Games.YI2048
                 turnLevel++;
                 if (pStarMaxCount < 5)
                     pStarMaxCount++;
-            }
-            starGrid.SetStarCount(pLevel, pStarMaxCount);
-
-            string_turnName = GetTurnNameByTurnIndex(turnLevel);
-            if (text_trunName)
-            {
-                text_trunName.text = string_turnName;
             }
         }
         private void RefreshCompanyName()
@@ -618,7 +623,7 @@ namespace EvlaLio.Games.YI2048
             }
             else
             {
-                result = ExtendFun.ToAlphabetNumber(index-len+1, true) + "轮";
+                result = EIExtension.ToAlphabetNumber(index-len+1, true) + "轮";
             }
             
             return result;
@@ -1392,20 +1397,21 @@ namespace EvlaLio.Games.YI2048
 
             // The full-satisfaction reward and the day advance happen only inside the callback
             // handed to PlayAD.
-            UnityEngine.Events.UnityAction callback = () =>
-            {
-                satisfaction = 100;
-                var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
-                SaveGameData();
-                ShowComment_holiday(animal);
-                MoveToNextDay();
-            };
+            UnityEngine.Events.UnityAction callback = Holiday_Success;
             ADRequest request = new ADRequest()
             {
                 adType = ADType.Reward,
                 channel = 0
             };
             ADManagerTemplate.Instance.PlayAD(request, callback);
+        }
+        public void Holiday_Success()
+        {
+            satisfaction = 100;
+            var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
+            SaveGameData();
+            ShowComment_holiday(animal);
+            MoveToNextDay();
         }
         public void Act_Bankruptcy()
         {
@@ -1417,20 +1423,21 @@ namespace EvlaLio.Games.YI2048
 
             // The rebuild comment is shown before the board is reset. That way the animal is read
             // from the maximum card as it was before bankruptcy.
-            UnityEngine.Events.UnityAction callback = () =>
-            {
-                var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
-                ShowComment_rebuild(animal);
-                gameController.Act_Bankruptcy();
-                SaveGameData();
-                MoveToNextDay();
-            };
+            UnityEngine.Events.UnityAction callback = Bankruptcy_Success;
             ADRequest request = new ADRequest()
             {
                 adType = ADType.Reward,
                 channel = 0
             };
             ADManagerTemplate.Instance.PlayAD(request, callback);
+        }
+        public void Bankruptcy_Success()
+        {
+            var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
+            ShowComment_rebuild(animal);
+            gameController.Act_Bankruptcy();
+            SaveGameData();
+            MoveToNextDay();
         }
         public void Act_WeedOut()
         {

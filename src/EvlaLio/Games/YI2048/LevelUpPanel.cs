@@ -1,7 +1,5 @@
 using EvlaLio.Plugins.AD;
-using EvlaLio.Plugins.Data.Logic;
 using EvlaLio.Plugins.UIEngine;
-using EvlaLio.Tween;
 using DG.Tweening;
 using System;
 using System.Linq;

@@ -82,8 +82,8 @@ namespace EvlaLio.Games.YI2048
             get
             {
                 // Returns one less than the first threshold not yet reached, so a value below
-                // levelUpValue[0] gives -1. Reaching every threshold returns Count rather than
-                // Count-1.
+                // levelUpValue[0] gives -1. Reaching every threshold returns Count-1, the last
+                // rank.
                 SuperNumber currentMarketValue = manager.superMarketValue;
 
                 for (int index = 0; index < levelUpValue.Count; index++)
@@ -91,7 +91,7 @@ namespace EvlaLio.Games.YI2048
                     if (currentMarketValue.CompareTo(levelUpValue[index]) < 0)
                         return index - 1;
                 }
-                return levelUpValue.Count;
+                return levelUpValue.Count - 1;
             }
         }
 

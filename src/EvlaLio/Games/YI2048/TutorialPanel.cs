@@ -1,5 +1,4 @@
 using EvlaLio.Plugins.UIEngine;
-using EvlaLio.Tween;
 using UnityEngine;
 
 namespace EvlaLio.Games.YI2048

@@ -18,6 +18,16 @@ namespace EvlaLio.Plugins.AD
     {
         failure,
         successed,
-        clicked
+        clicked,
+        Unknow,
+        Success = successed
+    }
+
+    /// <summary>
+    /// Values for ADRequest.channel; Any is the default ad 0.
+    /// </summary>
+    public static class ADChannelType
+    {
+        public const int Any = 0;
     }
 }

@@ -1,5 +1,4 @@
 using AnyThinkAds.Api;
-using EvlaLio.Plugins.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

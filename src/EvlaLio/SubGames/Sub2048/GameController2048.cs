@@ -791,7 +791,7 @@ namespace EvlaLio.SubGames.Sub2048
                         }
                         else if (index <= -1)
                         {
-                            var instance = CreateCard(-index - 1);
+                            var instance = CreateCard(index);
                             instance.SetPosition(slots[i * 4 + j].position);
                             CardArray[i][j] = instance;
                         }

@@ -202,7 +202,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             }
             else
             {
-                unit = ExtendFun.ToAlphabetNumber(index - units.Length + (enum_num + 1), false);
+                unit = EIExtension.ToAlphabetNumber(index - units.Length + (enum_num + 1), false);
             }
             return m_value.ToString() + unit;
         }

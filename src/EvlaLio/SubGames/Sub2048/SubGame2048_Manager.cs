@@ -10,6 +10,8 @@ using System;
 
 namespace EvlaLio.SubGames.Sub2048
 {
+    public delegate MergableCard GetNextCardDelegate();
+
     public class SubGame2048_Manager : MonoBehaviour
     {
         public const int LINE_COUNT = 4;
@@ -726,7 +728,7 @@ namespace EvlaLio.SubGames.Sub2048
                             MergableCard oldCard = !isMergable ? lastCard : currentCard; // 低数值卡片（合并销毁物）
                             // MergeCard may add its own end-of-move actions to onMovingEnd and may
                             // return null when both cards vanish.
-                            MergableCard remainedCard = newCard.MergeCard(oldCard, ref onMovingEnd); // 合并:产生固定变化
+                            MergableCard remainedCard = newCard.MergeCard(oldCard, ref onMovingEnd, ref onMovingEnd); // 合并:产生固定变化
                             if (!remainedCard)
                             {
                                 // When no card remains, the slot is freed too, so later cards

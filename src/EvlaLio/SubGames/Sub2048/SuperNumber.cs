@@ -47,7 +47,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 unit = 0;
             }
-            return ExtendFun.ToBigBossString(value, unit, 4);
+            return EIExtension.ToBigBossString(value, unit, 4);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 return 0;
             }  
-            return (float)a.value/(float)b.value * Mathf.Pow(10, (a.unit - b.unit));
+            return (float)a.value/(float)b.value * Mathf.Pow(1000, (a.unit - b.unit));
         }
         public static SuperNumber operator /(SuperNumber a, int b)
         {
