@@ -24,7 +24,7 @@ namespace Host
         {
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false); // prefab assets: templates never awake, their clones do
-            new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+            new GameObject("EventSystem", typeof(EventSystem));
             float W = Screen.width, H = Screen.height;
             var canvas = Go("Canvas", null, 0, 0, W, H, false);
             Rt(canvas.transform).position = new Vector3(W / 2, H / 2, 0);
@@ -50,8 +50,7 @@ namespace Host
                 Card<EvlaLio.Games.YI2048.LevelUpCard>("LevelUpCard", p, "升级"),
             };
             var jump = Go("JumpText", p, 0, 0, 120, 50).AddComponent<JumpText>();
-            var jumpLabel = Text("jump", jump.transform, "", 0, 0, 120, 50);
-            jump.text = jumpLabel.gameObject.AddComponent<TextTargetTMPText>();
+            jump.text = TextTarget("jump", jump.transform, 120, 50);
             var bookCell = Img("HandBookCell", p, 0, 0, 250, 400).gameObject.AddComponent<HandBookCell>();
             bookCell.icon = Img("book_icon", bookCell.transform, 0, 60, 200, 200);
             bookCell.text_name = Text("book_name", bookCell.transform, "", 0, -80, 240, 50);
@@ -66,7 +65,7 @@ namespace Host
             rankPage.view = Rt(Go("rank_view", rankPage.transform, 0, 20, 880, 1130).transform);
             rankPage.grid = Rt(Go("rank_cells", rankPage.view, 0, 0, 880, 1130).transform);
             rankPage.grid.gameObject.AddComponent<VerticalLayoutGroup>().spacing = 10;
-            rankPage.player_outRank = Instantiate(rankCell, rankPage.transform);
+            rankPage.player_outRank = Object.Instantiate(rankCell, rankPage.transform);
             rankPage.player_outRank.name = "rank_player";
             Rt(rankPage.player_outRank).anchoredPosition = new Vector2(0, -600);
             rankPage.player_outRank.bg_yellow.SetActive(true);
@@ -74,7 +73,7 @@ namespace Host
             adHandlerPrefab.transform.SetParent(p, false);
 
             // ---- managers the GameManager finds among its children ----
-            var names = Go("NameSystem", c, 0, 0, 0, 0).AddComponent<NameSystem>();
+            Go("NameSystem", c, 0, 0, 0, 0).AddComponent<NameSystem>();
             var location = Go("LocationManager", c, 0, 0, 0, 0).AddComponent<LocationManager>();
             Go("IPLocation", location.transform, 0, 0, 0, 0).AddComponent<IPLocationUtil>().url = o.LocationUrl;
             var settings = Go("SettingManager", c, 0, 0, 0, 0).AddComponent<SettingManager>();
@@ -87,10 +86,8 @@ namespace Host
             var ads = Go("ADManager", c, 0, 0, 0, 0);
             var adManager = ads.AddComponent<ADManagerTemplate>();
             adManager.handlers = new List<ADHandler> { ads.AddComponent<ToponHandler>() };
-            adManager.InitLoadRequests = new List<ADRequest> { new ADRequest { adType = ADType.Reward, channel = 0 } };
             var eiad = Go("EIAD", c, 0, 0, 0, 0).AddComponent<EIAD>();
             eiad.pre_handlers = new List<ADHandler> { adHandlerPrefab };
-            eiad.InitLoadRequests = new List<ADRequest> { new ADRequest { adType = ADType.Reward, channel = 0 } };
             Go("CommonManager", c, 0, 0, 0, 0).AddComponent<CommonManager>().isGMBuild = true;
             Go("EIPool", c, 0, 0, 0, 0).AddComponent<EIPool>();
 
@@ -121,14 +118,12 @@ namespace Host
             comments.img_reporter = Img("comment_reporter", comments.transform, -440, 0, 100, 100);
             comments.dialog = Rt(Img("comment_dialog", comments.transform, 60, 0, 860, 110));
             comments.text_content = Text("comment_text", comments.dialog, "", 0, 0, 840, 100);
-            comments.commentQueue = new List<Comment>();
             Img("comment_reporter_shadow", comments.transform, -430, -10, 100, 100).gameObject.AddComponent<ImageAutoGetSprite>().sourceImage = comments.img_reporter;
 
             // ---- board: GameController2048 with 16 slots, the card parent and the CardManager; swipes through TouchPanel ----
             var board = Img("Board", c, 0, -70, 960, 960).gameObject;
             var game = board.AddComponent<GameController2048>();
-            var touch = board.AddComponent<TouchPanel>();
-            touch.inputController = input;
+            board.AddComponent<TouchPanel>().inputController = input;
             game.slots = new RectTransform[16];
             for (int i = 0; i < 16; i++)
                 game.slots[i] = Rt(Img("Slot " + i / 4 + "-" + i % 4, board.transform, (i % 4 - 1.5f) * 235, (1.5f - i / 4) * 235, 220, 220));
@@ -140,7 +135,7 @@ namespace Host
             cards.crowCard = effects[1];
             cards.pigCard = effects[2];
             game.spawner = cards;
-            game.evt_onMerge.AddListener(() => { if (audio.effects.Count > 0) audio.PlayEffect(0); });
+            game.evt_onMerge.AddListener(() => audio.PlayEffect(1)); // the merge sound
 
             // ---- action buttons ----
             gm.btn_holiday = Btn("btn_holiday", c, "放假", null, -450, -680);
@@ -161,12 +156,13 @@ namespace Host
             gm.handBookPanel = HandBook(c, bookCell);
             var rank = Rank(c, rankPage);
             gm.rank = rank;
-            var jsz = Jsz(c, gm);
+            var jsz = Jsz(c);
             gm.jSZ = jsz;
             var levelUp = LevelUp(c, star.gameObject);
             exp.evt_onLevelUp.AddListener(levelUp.Show);
             var gmPanel = GMPanel(c);
             var settingPanel = Settings(c, gm, settings, gmPanel);
+            gmPanel.transform.SetAsLastSibling(); // opened from the settings panel, drawn over it
             var menu = new[] { ("btn_handbook", "图鉴", gm.handBookPanel.gameObject), ("btn_rank", "排行", rank.gameObject), ("btn_jsz", "假期券", jsz.gameObject), ("btn_setting", "设置", settingPanel) };
             for (int i = 0; i < menu.Length; i++)
             {
@@ -176,15 +172,28 @@ namespace Host
             gm.NewGamePanel = NewGame(c, gm);
             gm.tutorial = Tutorial(c);
             var tips = Img("TipsBox", c, 0, 0, 200, 60, false).gameObject.AddComponent<SimpleTips>();
-            tips.text = Text("tips_text", tips.transform, "", 0, 0, 200, 60).gameObject.AddComponent<TextTargetTMPText>();
+            tips.text = TextTarget("tips_text", tips.transform, 200, 60);
             Go("TipsManager", c, 0, 0, 0, 0).AddComponent<TipsManager>().tips = tips;
-            // Inits nothing else calls: the scene's QuickEventTriggers run them once the game starts (CommonManager).
-            OnGameStart(jsz.gameObject, jsz.Init);
-            OnGameStart(levelUp.gameObject, levelUp.Init);
+            // What nothing else starts: a QuickEventTrigger runs it once the game starts (CommonManager raises OnGameStart).
+            var starter = Go("GameStart", c, 0, 0, 0, 0).AddComponent<QuickEventTrigger>();
+            foreach (var act in new UnityEngine.Events.UnityAction[] { jsz.Init, levelUp.Init, audio.GetComponent<AudioQuickPlayer>().PlayBGM })
+            {
+                var e = new QuickEventTrigger.SimpleEvent { type = QuickEventTrigger.TriggerType.OnGameStart, evt_onTriggered = new UnityEngine.Events.UnityEvent() };
+                e.evt_onTriggered.AddListener(act);
+                starter.events.Add(e);
+            }
 
             ApplyData(Path.Combine(o.AssetDir, "scene.json"), canvas, prefabs);
             canvas.SetActive(true);
             return canvas;
+        }
+
+        static TextTargetTMPText TextTarget(string name, Transform parent, float w, float h)
+        {
+            var t = Text(name, parent, "", 0, 0, w, h);
+            var target = t.gameObject.AddComponent<TextTargetTMPText>();
+            target.tmpText = t;
+            return target;
         }
 
         static void Tip(string key, Transform parent, float x, float y)
@@ -223,7 +232,6 @@ namespace Host
             g.gameObject.AddComponent<HorizontalLayoutGroup>();
             g.star_pre = star;
             g.star_grid = g.transform;
-            g.stars = new List<Star>();
             return g;
         }
 
@@ -244,17 +252,14 @@ namespace Host
             var music = Go("Music", audio.transform, 0, 0, 0, 0).AddComponent<MidiMusic>();
             Go("MidiLoader", music.transform, 0, 0, 0, 0).AddComponent<MidiFileLoader>().midiFileData =
                 MidiStaticFunction.LoadMidiFileData(Path.Combine(o.AssetDir, "music.mid"));
-            music.instruments = new List<MidiInstrument>();
             foreach (var name in new[] { "Bass", "Lead" })
             {
                 var ins = Go(name, music.transform, 0, 0, 0, 0).AddComponent<MidiInstrument>();
-                ins.instrumentType = MidiInstrument.InstrumentType.Synth;
                 ins.syncInstrument = ins.gameObject.AddComponent<AudioHelm.HelmController>();
                 music.instruments.Add(ins);
             }
             audio.midiMusics = new List<MidiMusic> { music };
-            var bgm = audio.gameObject.AddComponent<AudioQuickPlayer>();
-            OnEvent(audio.gameObject, QuickEventTrigger.TriggerType.OnStart, () => { if (audio.bgms.Count > 0) bgm.PlayBGM(); });
+            audio.gameObject.AddComponent<AudioQuickPlayer>(); // bgmIndex 0, played at game start
             return audio;
         }
 
@@ -270,7 +275,6 @@ namespace Host
             book.cellGrid.gameObject.AddComponent<GestrueSubPad>();
             gesture.events = new List<GestureEvent> { Gesture(GestureType.SwipeLeft, book.Go_Next), Gesture(GestureType.SwipeRight, book.Go_Pre) };
             book.cell_pre = cell;
-            book.handBookCells = new List<HandBookCell>();
             Btn("btn_handbook_pre", win, "上一个", book.Go_Pre, -300, -360, 200, 100);
             Btn("btn_handbook_next", win, "下一个", book.Go_Next, 300, -360, 200, 100);
             Btn("btn_handbook_close", win, "关闭", Close(panel), 0, -360, 200, 100);
@@ -290,7 +294,6 @@ namespace Host
             var panel = Panel("RankPanel", c, 960, 1500, out var win);
             var rank = panel.AddComponent<RankSystem>();
             var pages = Go("rank_pages", win, 0, 40, 900, 1300).AddComponent<PageController>();
-            pages.pages = new List<Page>();
             pages.btn_pre = Btn("btn_rank_pre", win, "上一榜", null, -300, -690, 200, 90);
             pages.btn_next = Btn("btn_rank_next", win, "下一榜", null, 300, -690, 200, 90);
             Btn("btn_rank_close", win, "关闭", Close(panel), 0, -690, 200, 90);
@@ -300,7 +303,7 @@ namespace Host
             return rank;
         }
 
-        static JSZPanel Jsz(Transform c, GameManager gm)
+        static JSZPanel Jsz(Transform c)
         {
             var panel = Panel("JSZPanel", c, 900, 900, out var win);
             var jsz = panel.AddComponent<JSZPanel>();
@@ -393,8 +396,6 @@ namespace Host
             Btn("btn_locate", win, "定位", ng.GetLocation, 300, 170, 200, 90);
             ng.text_fullName = Text("text_fullName", win, "", 0, 40, 900, 80);
             var tabs = Go("mode_tabs", win, 0, -120, 800, 100).AddComponent<Catalogue>();
-            tabs.titles = new List<CatalogueTitle>();
-            tabs.pageControllers = new List<PageController>();
             string[] modes = { "公司模式", "经典模式" };
             for (int i = 0; i < modes.Length; i++)
             {
@@ -418,9 +419,7 @@ namespace Host
             var pages = Go("tutorial_pages", book.transform, 0, 0, 900, 900).AddComponent<PageController>();
             pages.btn_pre = Btn("btn_tutorial_pre", win, "上一页", null, -300, -560, 200, 100);
             pages.btn_next = Btn("btn_tutorial_next", win, "下一页", null, 300, -560, 200, 100);
-            book.titles = new List<CatalogueTitle>();
             book.pageControllers = new List<PageController> { pages };
-            pages.pages = new List<Page>();
             string[] lines =
             {
                 "滑动屏幕(或方向键)移动所有员工,两名同级员工相遇会合并升级,公司市值随之上涨。",
@@ -441,17 +440,6 @@ namespace Host
             tp.catalogue = book;
             Btn("btn_tutorial_finish", win, "开始吧", tp.FinishTutorial, 0, -560, 200, 100);
             return tp;
-        }
-
-        static void OnGameStart(GameObject go, UnityEngine.Events.UnityAction act) => OnEvent(go, QuickEventTrigger.TriggerType.OnGameStart, act);
-
-        static void OnEvent(GameObject go, QuickEventTrigger.TriggerType type, UnityEngine.Events.UnityAction act)
-        {
-            var t = go.GetComponent<QuickEventTrigger>();
-            if (!t) t = go.AddComponent<QuickEventTrigger>();
-            var e = new QuickEventTrigger.SimpleEvent { type = type, evt_onTriggered = new UnityEngine.Events.UnityEvent() };
-            e.evt_onTriggered.AddListener(act);
-            t.events.Add(e);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Host
             try { o = HostOptions.Parse(args); }
             catch (Exception e) when (e is ArgumentException || e is FormatException)
             {
-                Console.Error.WriteLine(e.Message + "\nusage: host [--scene game|factory] [--seed N] [--data DIR]");
+                Console.Error.WriteLine(e.Message + "\nusage: host [--scene game|factory] [--seed N] [--data DIR] [--log]");
                 return 2;
             }
             using var session = new Session(o);

@@ -27,7 +27,6 @@ namespace Host
             return go;
         }
 
-        public static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
         public static RectTransform Rt(Component c) => (RectTransform)c.transform;
 
         public static Image Img(string name, Transform parent, float x = 0, float y = 0, float w = 100, float h = 100, bool active = true)
@@ -57,7 +56,6 @@ namespace Host
         {
             var s = Img(name, parent, x, y, w, 30).gameObject.AddComponent<T>();
             fill = Img(name + "_fill", s.transform, 0, 0, w, 30);
-            s.fillRect = Rt(fill);
             return s;
         }
 
@@ -69,10 +67,10 @@ namespace Host
             return d;
         }
 
-        // A full-screen overlay with a window; tapping outside the window closes it (ClosePad on the window).
-        public static GameObject Panel(string name, Transform parent, float w, float h, out Transform window, bool active = false)
+        // A closed full-screen overlay with a window; tapping outside the window closes it (ClosePad on the window).
+        public static GameObject Panel(string name, Transform parent, float w, float h, out Transform window)
         {
-            var panel = Img(name, parent, 0, 0, Screen.width, Screen.height, active).gameObject;
+            var panel = Img(name, parent, 0, 0, Screen.width, Screen.height, false).gameObject;
             var win = Img(name + "_window", panel.transform, 0, 0, w, h);
             var pad = win.gameObject.AddComponent<EvlaLio.Plugins.ClosePad>();
             pad.allowClickChildren = true;
@@ -84,22 +82,11 @@ namespace Host
         public static UnityAction Open(GameObject go) => () => go.SetActive(true);
         public static UnityAction Close(GameObject go) => () => go.SetActive(false);
 
-        // Sets a field by name, also a private [SerializeField] one the scene file held.
-        public static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
         // Art is a blank placeholder: one plain Sprite per name.
         public static Sprite Placeholder(string name)
         {
-            if (!sprites.TryGetValue(name, out var s) || !s) sprites[name] = s = new Sprite { name = name };
+            if (!sprites.TryGetValue(name, out var s) || !s) sprites[name] = s = new Sprite(name);
             return s;
         }
 
@@ -129,7 +116,7 @@ namespace Host
                 var list = new List<MemberInfo>();
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && !list.Exists(m => m.Name == f.Name))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && !list.Exists(m => m.Name == f.Name))
                             list.Add(f);
                 return list;
             }
@@ -155,7 +142,7 @@ namespace Host
                 if (t == typeof(Color)) return ParseColor(str);
                 if (string.IsNullOrEmpty(str)) return null;
                 if (t == typeof(Sprite)) return Placeholder(str);
-                return new AudioClip { name = str };
+                return new AudioClip(str, 1f);
             }
         }
 

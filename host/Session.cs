@@ -10,6 +10,7 @@ using EvlaLio.Plugins;
 using EvlaLio.SubGames.Sub2048;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -22,19 +23,25 @@ namespace Host
         public string AssetDir = Path.Combine(AppContext.BaseDirectory, "Data");
         public string Adcode = "110105";       // what the stand-in location service answers
         public float SecondsPerCommand = 0.5f;  // frames run after each command
+        public bool Log;                        // print the game's Debug.Log lines too (warnings and errors always print)
         public string LocationUrl;              // set by Session from the stand-in server
 
         public static HostOptions Parse(string[] args)
         {
             var o = new HostOptions();
-            for (int i = 0; i + 1 < args.Length; i += 2)
+            for (int i = 0; i < args.Length; i++)
+            {
+                string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException(args[i] + " needs a value");
                 switch (args[i])
                 {
-                    case "--scene": o.Scene = args[i + 1]; break;
-                    case "--seed": o.Seed = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
-                    case "--data": o.DataDir = args[i + 1]; break;
+                    case "--scene": o.Scene = Next(); break;
+                    case "--seed": o.Seed = int.Parse(Next(), CultureInfo.InvariantCulture); break;
+                    case "--data": o.DataDir = Next(); break;
+                    case "--log": o.Log = true; break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
+            }
+            if (o.Scene != "game" && o.Scene != "factory") throw new ArgumentException("unknown scene " + o.Scene);
             return o;
         }
     }
@@ -52,8 +59,12 @@ namespace Host
             Options = o;
             Directory.CreateDirectory(o.DataDir);
             Player.Reset(o.DataDir, o.Seed);
+            Debug.unityLogger.filterLogType = o.Log ? LogType.Log : LogType.Warning;
             server = StandIn.StandInServer.Start(o.Adcode);
             EITime.url = server.ConfigUrl;
+            // One request before the game's first: warms the HTTP stack so answers arrive within a command's frames.
+            var warm = UnityEngine.Networking.UnityWebRequest.Get(server.ConfigUrl).SendWebRequest();
+            SpinWait.SpinUntil(() => warm.isDone, 5000);
             o.LocationUrl = server.LocationUrl;
             Root = o.Scene == "factory" ? FactoryScene.Build(o) : GameScene.Build(o);
             Run(o.SecondsPerCommand);
@@ -83,7 +94,7 @@ namespace Host
                 switch (cmd)
                 {
                     case "up": case "down": case "left": case "right":
-                        Player.PressKey(Keys[cmd]); break;
+                        Input.PressKey(Moves[cmd].key); break;
                     case "swipe":
                         error = Swipe(arg); break;
                     case "click": case "tap":
@@ -101,7 +112,7 @@ namespace Host
                     case "quit": case "exit":
                         return "";
                     default:
-                        return "unknown command '" + cmd + "' (up down left right, swipe DIR, click NAME, tap NAME, type NAME TEXT, pick NAME INDEX, wait S, show, quit)\n";
+                        return "unknown command '" + cmd + "' (up down left right, swipe DIR [NAME], click NAME, tap NAME|ROW,COL, type NAME TEXT, pick NAME INDEX, wait S, show, quit)\n";
                 }
             }
             catch (Exception e)
@@ -113,45 +124,65 @@ namespace Host
             return Changes();
         }
 
-        static readonly Dictionary<string, KeyCode> Keys = new Dictionary<string, KeyCode>
+        static readonly Dictionary<string, (KeyCode key, Vector2 dir)> Moves = new Dictionary<string, (KeyCode, Vector2)>
         {
-            ["up"] = KeyCode.UpArrow, ["down"] = KeyCode.DownArrow, ["left"] = KeyCode.LeftArrow, ["right"] = KeyCode.RightArrow,
+            ["up"] = (KeyCode.UpArrow, Vector2.up), ["down"] = (KeyCode.DownArrow, Vector2.down),
+            ["left"] = (KeyCode.LeftArrow, Vector2.left), ["right"] = (KeyCode.RightArrow, Vector2.right),
         };
 
         // swipe DIR [NAME]: a drag across the board's TouchPanel, or across the named object.
         string Swipe(string arg)
         {
             var p = arg.Split(' ', 2);
-            Vector2 d;
-            switch (p[0].ToLowerInvariant())
-            {
-                case "up": d = Vector2.up; break;
-                case "down": d = Vector2.down; break;
-                case "left": d = Vector2.left; break;
-                case "right": d = Vector2.right; break;
-                default: return "swipe needs a direction: up, down, left or right";
-            }
+            if (!Moves.TryGetValue(p[0].ToLowerInvariant(), out var move)) return "swipe needs a direction: up, down, left or right";
             GameObject target = null;
             string error = "nothing here takes swipes";
             if (p.Length > 1) target = Find(p[1].Trim(), out error);
             else if (Root.GetComponentInChildren<TouchPanel>() is TouchPanel pad) target = pad.gameObject;
             if (!target) return error;
-            var from = Centre(target);
-            Player.Drag(from, from + d * 200f);
+            var from = PointerInput.ScreenPoint(target);
+            PointerInput.Drag(target, from, from + move.dir * 200f);
             return null;
         }
 
-        // click: a button (or clickable object) by name; tap: a press on any object, on a point of it no child covers.
+        // click: a button (or clickable object) by name, pressed at its centre; tap: a press on any object, at a point of it no child covers.
+        // The press is one frame of Input (code that polls it sees it); then the object pressed gets the click, as on release.
         string Press(string name, bool button)
         {
             var go = Find(name, out var error);
             if (!go) return error;
-            if (button && !go.GetComponent<Selectable>() && !go.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>())
-                return name + " is not a button";
-            if (button && go.GetComponent<Selectable>() is Selectable sel && !sel.interactable)
-                return name + " is not interactable now";
-            Player.Tap(button ? Centre(go) : FreePoint(go));
+            Vector2 at;
+            if (button)
+            {
+                if (!go.GetComponent<Selectable>() && go.GetComponent<IPointerClickHandler>() == null) return name + " is not a button";
+                if (go.GetComponent<Selectable>() is Selectable sel && !sel.interactable) return name + " is not interactable now";
+                at = PointerInput.ScreenPoint(go);
+                var top = Top(at);
+                if (top && !top.transform.IsChildOf(go.transform)) return name + " is covered by " + top.name;
+            }
+            else at = FreePoint(go);
+            var target = Top(at);
+            Input.SetMouse(at, isDown: true, isHeld: true);
+            Player.Frame(1f / 60f);
+            if (target) PointerInput.Click(target);
+            Input.SetMouse(at, isUp: true);
             return null;
+        }
+
+        static GameObject Top(Vector2 at) => PointerInput.RaycastAt(at).Select(r => r.gameObject).FirstOrDefault();
+
+        // The centre, or else a point near a corner where the object itself is the topmost thing hit (so a panel's backdrop is tapped outside its window).
+        static Vector2 FreePoint(GameObject go)
+        {
+            var c = new Vector3[4];
+            ((RectTransform)go.transform).GetWorldCorners(c);
+            Vector2 lo = c[0], hi = c[2];
+            foreach (var f in new[] { new Vector2(.5f, .5f), new Vector2(.05f, .05f), new Vector2(.95f, .05f), new Vector2(.05f, .95f), new Vector2(.95f, .95f) })
+            {
+                var pt = lo + Vector2.Scale(hi - lo, f);
+                if (Top(pt) == go) return pt;
+            }
+            return (lo + hi) / 2f;
         }
 
         string Type(string arg)
@@ -162,7 +193,6 @@ namespace Host
             var field = go.GetComponent<TMP_InputField>();
             if (!field) return p[0] + " is not a text field";
             field.text = p.Length > 1 ? p[1] : "";
-            field.onEndEdit.Invoke(field.text);
             return null;
         }
 
@@ -179,36 +209,22 @@ namespace Host
             return null;
         }
 
-        // Objects by name, active ones first; prefab templates are never found.
+        // Objects by name, active ones first; prefab templates are never found. "R,C" names the card (or else the slot) in row R, column C of the board, counted from 1.
         GameObject Find(string name, out string error)
         {
             error = null;
+            var game = Root.GetComponentInChildren<GameController2048>();
+            var rc = name.Split(',');
+            if (game && rc.Length == 2 && int.TryParse(rc[0], out var r) && int.TryParse(rc[1], out var c) && r >= 1 && r <= 4 && c >= 1 && c <= 4)
+            {
+                var card = game.CardArray[r - 1][c - 1];
+                return card ? card.gameObject : game.slots[(r - 1) * 4 + c - 1].gameObject;
+            }
             var all = Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.name == name && g.transform.root.name != "Prefabs").ToList();
             var go = all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
             if (!go) error = "no object named '" + name + "'";
             else if (!go.activeInHierarchy) { error = name + " is not on screen now"; go = null; }
             return go;
-        }
-
-        static Vector2 Centre(GameObject go)
-        {
-            var c = new Vector3[4];
-            ((RectTransform)go.transform).GetWorldCorners(c);
-            return (c[0] + c[2]) / 2f;
-        }
-
-        // The centre, or else a point near a corner where the object itself is the topmost thing hit.
-        static Vector2 FreePoint(GameObject go)
-        {
-            var c = new Vector3[4];
-            ((RectTransform)go.transform).GetWorldCorners(c);
-            Vector2 lo = c[0], hi = c[2];
-            foreach (var f in new[] { new Vector2(.5f, .5f), new Vector2(.05f, .05f), new Vector2(.95f, .05f), new Vector2(.05f, .95f), new Vector2(.95f, .95f) })
-            {
-                var pt = lo + Vector2.Scale(hi - lo, f);
-                if (Player.HitTop(pt) == go) return pt;
-            }
-            return (lo + hi) / 2f;
         }
 
         // ---- printing ----
@@ -230,8 +246,8 @@ namespace Host
             var now = Texts();
             foreach (var t in now)
                 if (!shown.TryGetValue(t.Key, out var old) || old != t.Value) sb.Append(t.Key.name).Append(": ").Append(t.Value).Append('\n');
-            foreach (var t in shown)
-                if (!now.ContainsKey(t.Key)) sb.Append(t.Key.name).Append(": -\n");
+            var gone = shown.Keys.Where(k => !now.ContainsKey(k)).Select(k => k.name).ToList();
+            if (gone.Count > 0) sb.Append("(gone: ").Append(string.Join(", ", gone)).Append(")\n");
             shownBoard = board;
             shown = now;
             return sb.ToString();

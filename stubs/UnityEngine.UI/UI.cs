@@ -68,11 +68,14 @@ namespace UnityEngine.UI
         public virtual float preferredHeight => TextLayout.Height(m_Text, m_FontSize, TextLayout.WrapWidth(this));
     }
 
-    public class Selectable : UIBehaviour
+    // Takes the press, as Unity's does, so a press on it never reaches a handler above it.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] internal bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public virtual bool IsInteractable() => m_Interactable;
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     // onClick fires on a left click only while the button is active, enabled and interactable.

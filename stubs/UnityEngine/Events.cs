@@ -23,7 +23,6 @@ namespace UnityEngine.Events
         public Object GetPersistentTarget(int index) => persistent[index].Target as Object;
         public string GetPersistentMethodName(int index) => persistent[index].Method.Name;
         public void RemoveAllListeners() => runtime.Clear();
-        public int ListenerCount => persistent.Count + runtime.Count;
 
         protected void AddPersistent(Delegate d) { if (d != null) persistent.Add(d); }
         protected void Add(Delegate d) { if (d != null) runtime.Add(d); }

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine): Time, Input, PlayerPrefs, Application, Screen, Debug, Resources, ScriptableObject, assets, audio, attributes.
+// Stand-in of the Unity engine (UnityEngine, UnityEngine.Video): Time, Input, PlayerPrefs, Application, Screen, Debug, Resources, ScriptableObject, assets, audio, attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -119,7 +119,7 @@ namespace EvlaLio.Plugins.UIEngine
 
         public void FindPagesInChildren()
         {
-            pages = GetComponentsInChildren<Page>().ToList();
+            pages = GetComponentsInChildren<Page>(true).ToList();
         }
         #endregion
     }
