@@ -29,7 +29,7 @@ namespace Host
             var canvas = Go("Canvas", null, 0, 0, W, H, false);
             Rt(canvas.transform).position = new Vector3(W / 2, H / 2, 0);
             canvas.AddComponent<Canvas>();
-            canvas.AddComponent<CanvasScaler>();
+            canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920); // the layout's design size
             canvas.AddComponent<ScreenFit>();
             var gm = canvas.AddComponent<GameManager>();
             var c = canvas.transform;
@@ -375,6 +375,7 @@ namespace Host
             var qq = Btn("btn_qq", win, "加群", null, 200, -130, 300, 100);
             qq.onClick.AddListener(qq.gameObject.AddComponent<QQJoinGroup>().Join);
             var gmButton = Btn("btn_gm", win, "GM", Open(gmPanel), -200, -270, 300, 100);
+            Btn("btn_music_preview", win, "试听", () => AudioManager.instance.SwitchPreviewMidi(), 200, -270, 300, 100);
             gmButton.gameObject.AddComponent<GMObject>();
             panel.AddComponent<ShowVersionPanel>().text_version = Text("text_version", win, "", 0, -420, 600, 50);
             Btn("btn_setting_close", win, "关闭", Close(panel), 0, -520, 300, 100);

@@ -145,13 +145,13 @@ namespace Game.Tests
             Assert.Equal(950f / 120f, bass[0].end, 3);
             Assert.Equal(80f / 127f, bass[0].velocity, 3);
             var lead = data.midiFileTracks[1].notes;
-            Assert.Equal(15, lead.Count);
+            Assert.Equal(16, lead.Count);
             Assert.Equal((60, 0f), (lead[0].note, lead[0].start));
             Assert.Equal((62, 2f), (lead[1].note, lead[1].start));
 
             // Running status with a velocity-0 note-on ending the note; channel 2 and an unmatched note-off are ignored.
-            var bytes = new byte[] { 0x4D, 0x54, 0x68, 0x64, 0, 0, 0, 6, 0, 0, 0, 1, 0, 96, 0x4D, 0x54, 0x72, 0x6B, 0, 0, 0, 22,
-                0, 0x90, 60, 64, 0, 0x91, 64, 64, 0, 0x80, 69, 0, 48, 0x90, 60, 0, 48, 0x81, 64, 0, 0, 0xFF, 0x2F, 0 };
+            var bytes = new byte[] { 0x4D, 0x54, 0x68, 0x64, 0, 0, 0, 6, 0, 0, 0, 1, 0, 96, 0x4D, 0x54, 0x72, 0x6B, 0, 0, 0, 23,
+                0, 0x90, 60, 64, 48, 60, 0, 0, 0x91, 64, 64, 0, 0x80, 69, 0, 48, 0x81, 64, 0, 0, 0xFF, 0x2F, 0 };
             var small = MidiStaticFunction.ReadMidiFile(new MemoryStream(bytes));
             Assert.Equal(4, small.length);
             var note = Assert.Single(Assert.Single(small.midiFileTracks).notes);

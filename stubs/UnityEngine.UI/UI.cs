@@ -111,7 +111,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    // A press or drag sets the value from the pointer's place along the slider, left to right.
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] internal float m_MinValue, m_MaxValue = 1f, m_Value;
@@ -139,6 +140,13 @@ namespace UnityEngine.UI
         }
         protected override void OnEnable() { base.OnEnable(); Set(m_Value, false); }
         protected virtual void Update() { }
+        public override void OnPointerDown(PointerEventData eventData) => OnDrag(eventData);
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            var r = EventSystem.WorldRect((RectTransform)transform);
+            normalizedValue = Mathf.InverseLerp(r.xMin, r.xMax, eventData.position.x);
+        }
     }
 
     // Layout groups place their active children (upper-left aligned, no padding) after Update, as Unity's layout rebuild does before drawing.

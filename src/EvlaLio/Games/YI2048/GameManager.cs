@@ -1605,6 +1605,7 @@ namespace EvlaLio.Games.YI2048
                         optionName="经典模式"
                     }
                 };
+                slt_gameModel.SetValueWithoutNotify((int)gameData.gameModel);
             }
         }
 

@@ -141,9 +141,9 @@ namespace EvlaLio.Games.YI2048
 			tr_Stemp.localPosition = Vector3.zero;
 			tr_Stemp.DOMoveZ(-200, 0.2f).From();
 
-			text_normal.text = String.Format("{0}天", manager.levelUpSystem.currentRate.crowCount);
+			text_normal.text = String.Format("{0}天", manager.levelUpSystem.data.crowCount);
 			// The video button shows three extra days, matching the +3 granted in VideoClose.
-			text_plus.text = String.Format("{0}天", manager.levelUpSystem.currentRate.crowCount + 3);
+			text_plus.text = String.Format("{0}天", manager.levelUpSystem.data.crowCount + 3);
 
 		}
 
@@ -157,6 +157,7 @@ namespace EvlaLio.Games.YI2048
 			if (UnityEngine.Random.Range(0f, 1f) < ra)
 			{
 				manager.jSZ.data.freeCount++;
+				manager.jSZ.Save();
 			}
 		}
 
@@ -177,6 +178,7 @@ namespace EvlaLio.Games.YI2048
 					gameObject.SetActive(false);
 
 					manager.jSZ.data.freeCount++;
+					manager.jSZ.Save();
 				}
 
 				isLoading = false;

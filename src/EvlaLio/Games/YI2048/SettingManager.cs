@@ -2,12 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvlaLio.Plugins.UIEngine;
 using Newtonsoft.Json;
+using EvlaLio.SubGames.Sub2048;
 
 namespace EvlaLio.Games.YI2048
 {
     /// <summary>
-    /// Keeps mute and music volume as one JSON string in PlayerPrefs under key_Settings, and pushes
-    /// them to AudioListener and the UI.
+    /// Keeps mute, music and effect volume as one JSON string in PlayerPrefs under key_Settings, and
+    /// pushes them to AudioListener, the effect source and the UI.
     /// </summary>
     public class SettingManager : MonoBehaviour
     {
@@ -31,7 +32,7 @@ namespace EvlaLio.Games.YI2048
             /// 全局震动音效
             /// </summary>
             [JsonProperty("Volume_AudioEffect")]
-            public float volume_audioEffect = 1f;//暂时不用
+            public float volume_audioEffect = 1f;
             
         }
 
@@ -58,6 +59,15 @@ namespace EvlaLio.Games.YI2048
                 slider_volume_music.onValueChanged.AddListener((float x) =>
                 {
                     settingData.volume_music = x;
+                    Apply();
+                });
+            }
+
+            if (slider_volume_audioEffect)
+            {
+                slider_volume_audioEffect.onValueChanged.AddListener((float x) =>
+                {
+                    settingData.volume_audioEffect = x;
                     Apply();
                 });
             }
@@ -107,6 +117,14 @@ namespace EvlaLio.Games.YI2048
             if (slider_volume_music)
             {
                 slider_volume_music.SetValueWithoutNotify(settingData.volume_music);
+            }
+            if (slider_volume_audioEffect)
+            {
+                slider_volume_audioEffect.SetValueWithoutNotify(settingData.volume_audioEffect);
+            }
+            if (AudioManager.instance && AudioManager.instance.audio_effct)
+            {
+                AudioManager.instance.audio_effct.volume = settingData.volume_audioEffect;
             }
 
             Save();
