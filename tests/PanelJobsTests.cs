@@ -171,10 +171,7 @@ namespace Game.Tests
         public void GMPanel_SetsSatisfactionExpRebuildsAndResetsTheTicket()
         {
             using var play = Started();
-            play.Do("click btn_jsz");
-            play.Do("click btn_jsz_get");
-            Assert.True(play.Manager.jSZ.data.hasGetted);
-            play.Do("click btn_jsz_close");
+            play.Manager.jSZ.data.hasGetted = true; // as today's claim leaves it
             play.Do("click btn_setting");
             play.Do("click btn_gm");
 

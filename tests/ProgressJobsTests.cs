@@ -57,7 +57,9 @@ namespace Game.Tests
             var m = play.Manager;
             var exp = m.levelUpSystem;
             var panel = m.GetComponentInChildren<LevelUpPanel>(true);
-            Assert.Contains("jump: +1", play.Do("left"));
+            Input.PressKey(KeyCode.LeftArrow);
+            play.Session.Run(0.1f);
+            Assert.Equal("+1", exp.jumpTextGrid.GetComponentInChildren<JumpText>().text.text);
             Assert.Equal(1f, exp.slider.value);
             Assert.Equal("10", exp.text_maxValue.text);
 
