@@ -42,10 +42,12 @@ namespace Game.Tests
         // Runs frames until the panel's request for the server's time has its answer.
         static void ServerAnswered(Play play)
         {
-            for (int i = 0; play.Manager.jSZ.isLoading; i++)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (play.Manager.jSZ.isLoading)
             {
-                Assert.True(i < 20, "no answer from the time server");
-                play.Do("wait 0.5");
+                Assert.True(clock.Elapsed.TotalSeconds < 20, "no answer from the time server");
+                System.Threading.Thread.Sleep(5);
+                play.Session.Run(1f / 60f);
             }
         }
 
