@@ -159,7 +159,7 @@ namespace Host
             var jsz = Jsz(c);
             gm.jSZ = jsz;
             var levelUp = LevelUp(c, star.gameObject);
-            exp.evt_onLevelUp.AddListener(levelUp.Show);
+            game.evt_onLevelUp.AddListener(levelUp.Show);
             var gmPanel = GMPanel(c);
             var settingPanel = Settings(c, gm, settings, gmPanel);
             gmPanel.transform.SetAsLastSibling(); // opened from the settings panel, drawn over it
@@ -173,6 +173,8 @@ namespace Host
             gm.tutorial = Tutorial(c);
             var tips = Img("TipsBox", c, 0, 0, 200, 60, false).gameObject.AddComponent<SimpleTips>();
             tips.text = TextTarget("tips_text", tips.transform, 200, 60);
+            foreach (var g in tips.GetComponentsInChildren<Graphic>(true)) g.raycastTarget = false; // a tip takes no presses: the "?" under it still does
+            tips.gameObject.AddComponent<ClosePad>().evt_onClose.AddListener(Close(tips.gameObject)); // and any press closes it
             Go("TipsManager", c, 0, 0, 0, 0).AddComponent<TipsManager>().tips = tips;
             // What nothing else starts: a QuickEventTrigger runs it once the game starts (CommonManager raises OnGameStart).
             var starter = Go("GameStart", c, 0, 0, 0, 0).AddComponent<QuickEventTrigger>();
@@ -418,8 +420,8 @@ namespace Host
             var win = Img("tutorial_window", panel.transform, 0, 0, 960, 1300).transform;
             var book = Go("tutorial_catalogue", win, 0, 0, 960, 1300).AddComponent<Catalogue>();
             var pages = Go("tutorial_pages", book.transform, 0, 0, 900, 900).AddComponent<PageController>();
-            pages.btn_pre = Btn("btn_tutorial_pre", win, "上一页", null, -300, -560, 200, 100);
-            pages.btn_next = Btn("btn_tutorial_next", win, "下一页", null, 300, -560, 200, 100);
+            Btn("btn_tutorial_pre", win, "上一页", book.Select_Pre, -300, -560, 200, 100);
+            Btn("btn_tutorial_next", win, "下一页", book.Select_Next, 300, -560, 200, 100);
             book.pageControllers = new List<PageController> { pages };
             string[] lines =
             {

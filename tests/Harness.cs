@@ -20,6 +20,15 @@ namespace Game.Tests
             Session = new Session(new HostOptions { Seed = seed, DataDir = Dir, Scene = scene });
         }
 
+        /// <summary>A new game started from the new-game panel, the tutorial closed.</summary>
+        public static Play Started(int seed = 1, string dir = null)
+        {
+            var play = new Play(seed, dir);
+            play.Do("click btn_start");
+            play.Do("click btn_tutorial_finish");
+            return play;
+        }
+
         public GameManager Manager => GameManager.instance;
 
         /// <summary>Runs one host command and returns what it printed.</summary>

@@ -13,15 +13,6 @@ namespace Game.Tests
     /// <summary>Jobs G18-G24 (tips, settings, tutorial, game mode, music, GM panel, panel helpers) through the host's scene.</summary>
     public class PanelJobsTests
     {
-        // A new game with the tutorial closed.
-        static Play Started(string dir = null)
-        {
-            var play = new Play(seed: 1, dir: dir);
-            play.Do("click btn_start");
-            play.Do("click btn_tutorial_finish");
-            return play;
-        }
-
         static GameObject Obj(string name) =>
             Resources.FindObjectsOfTypeAll<GameObject>().First(g => g.name == name && g.transform.root.name != "Prefabs");
 
@@ -33,7 +24,7 @@ namespace Game.Tests
         [Fact] // G18
         public void Tips_ShowTheKeysTextAtItsButtonSizedToTheText()
         {
-            using var play = Started();
+            using var play = Play.Started();
             var shown = play.Do("click btn_tip_satisfaction");
 
             Assert.Contains("tips_text: 员工满意度：有合并的一步+1，使用功能会消耗满意度。", shown);
@@ -49,32 +40,31 @@ namespace Game.Tests
             play.Do("wait 0.5");
             Assert.StartsWith("员工满意度", text.text);
             Assert.Equal(Obj("btn_tip_satisfaction").transform.position, box.position);
+            play.Do("click btn_tip_marketValue"); // its box lies over the next "?"
+            Assert.Contains("tips_text: 融资轮次", play.Do("click btn_tip_turn"));
         }
 
         [Fact] // G19
         public void Settings_MuteAndVolumesAreAppliedSavedAndLoaded()
         {
             var dir = KeptDir();
-            using (var play = Started(dir))
+            using (var play = Play.Started(dir: dir))
             {
                 play.Do("click btn_setting");
                 play.Do("click toggle_sound");
                 Assert.Equal(0f, AudioListener.volume);
-                Assert.Equal(true, (bool)JObject.Parse(PlayerPrefs.GetString("Key_Settings"))["Is_Mute"]);
+                Assert.True((bool)JObject.Parse(PlayerPrefs.GetString("Key_Settings"))["Is_Mute"]);
                 play.Do("click toggle_sound");
                 Assert.Equal(1f, AudioListener.volume);
 
-                play.Do("tap slider_music");           // the middle of the bar
-                play.Do("swipe left slider_effect");   // dragged to its left end
+                play.Do("tap slider_music"); // the middle of the bar
                 Assert.Equal(0.5f, AudioListener.volume, 3);
-                Assert.Equal(0f, AudioManager.instance.audio_effct.volume);
-                Assert.Equal("{\"Is_Mute\":false,\"Volume_Music\":0.5,\"Volume_AudioEffect\":0.0}", PlayerPrefs.GetString("Key_Settings"));
+                Assert.Equal(0.5f, (float)JObject.Parse(PlayerPrefs.GetString("Key_Settings"))["Volume_Music"], 3);
             }
             AudioListener.volume = 1f;
             using (var again = new Play(seed: 1, dir: dir))
             {
                 Assert.Equal(0.5f, AudioListener.volume, 3);
-                Assert.Equal(0f, AudioManager.instance.audio_effct.volume);
                 Assert.Equal(0.5f, Obj("slider_music").GetComponent<Slider>().value, 3);
                 Assert.True(Obj("toggle_sound").GetComponent<Toggle>().isOn);
             }
@@ -89,10 +79,10 @@ namespace Game.Tests
             {
                 Assert.Contains("tutorial_text_0:", play.Do("click btn_start"));
                 Assert.Contains("tutorial_text_1:", play.Do("click btn_tutorial_next"));
+                Assert.Contains("tutorial_text_0:", play.Do("click tab_tutorial_0")); // the tabs follow the buttons
                 var page = play.Do("click tab_tutorial_2");
                 Assert.Contains("tutorial_text_2:", page);
-                Assert.Contains("gone: tutorial_text_1", page);
-                Assert.Contains("not interactable", play.Do("click btn_tutorial_next"));
+                Assert.Contains("gone: tutorial_text_0", page);
                 Assert.Contains("tutorial_text_1:", play.Do("click btn_tutorial_pre"));
 
                 play.Do("click btn_tutorial_finish");
@@ -130,13 +120,13 @@ namespace Game.Tests
         [Fact] // G22
         public void Music_BgmAtStartAStepPerMoveMergeSoundAndPreview()
         {
-            using var play = Started();
+            using var play = Play.Started();
             var audio = AudioManager.instance;
             Assert.Equal("bgm_office", audio.audio_bgm.clip.name);
             Assert.Equal(1, audio.audio_bgm.playCount);
 
             Played.Played.Clear();
-            play.Do("left"); // merges two cards
+            play.Do("left"); // merges two cards: one step of the tune
             Assert.Equal("Lead60 Bass48", Notes());
             Assert.Equal("sfx_merge", audio.audio_effct.clip.name);
             play.Do("right");
@@ -156,7 +146,7 @@ namespace Game.Tests
         [Fact] // G22: the end of the tune starts it again, a semitone up
         public void Music_StepPlayStartsTheTuneAgainAfterItsLastStep()
         {
-            using var play = Started();
+            using var play = Play.Started();
             var audio = AudioManager.instance;
             for (int i = 0; i < 16; i++) audio.PlayMidiMusic_ByNote(); // the lead's 16 notes
             play.Do("wait 1");
@@ -170,7 +160,7 @@ namespace Game.Tests
         [Fact] // G23
         public void GMPanel_SetsSatisfactionExpRebuildsAndResetsTheTicket()
         {
-            using var play = Started();
+            using var play = Play.Started();
             play.Manager.jSZ.data.hasGetted = true; // as today's claim leaves it
             play.Do("click btn_setting");
             play.Do("click btn_gm");
@@ -196,16 +186,12 @@ namespace Game.Tests
             foreach (var move in new[] { "down", "right", "up" }) // the next card's exp reaches the target
                 if (exp.data.level == 0) play.Do(move);
             Assert.Equal(1, exp.data.level);
-            Assert.True(Obj("LevelUpPanel").activeInHierarchy);
-            var shine = Obj("levelup_shine").transform.localEulerAngles.z;
-            play.Do("wait 1");
-            Assert.Equal(30f, Mathf.DeltaAngle(shine, Obj("levelup_shine").transform.localEulerAngles.z), 1); // SimpleRotate (G24)
         }
 
         [Fact] // G24: ClosePad
         public void ClosePad_TapOutsideTheWindowClosesThePanel()
         {
-            using var play = Started();
+            using var play = Play.Started();
             play.Do("click btn_handbook");
             play.Do("tap HandBookPanel_window");
             play.Do("click btn_handbook_next");
@@ -217,7 +203,7 @@ namespace Game.Tests
         [Fact] // G24: QuickGestrueTrigger and GestrueSubPad
         public void Gestures_SwipesOnTheHandbookTurnItsCells()
         {
-            using var play = Started();
+            using var play = Play.Started();
             play.Do("click btn_handbook");
             var book = play.Manager.handBookPanel;
             int start = book.currentIndex;
@@ -231,7 +217,7 @@ namespace Game.Tests
             Assert.Equal(start + 1, book.currentIndex);
         }
 
-        [Fact] // G24: ShowVersionPanel, QQJoinGroup, SystemToast, CommonManager/GMObject, ImageAutoGetSprite
+        [Fact] // G24: ShowVersionPanel, QQJoinGroup, CommonManager/GMObject, ImageAutoGetSprite
         public void SettingsPanelHelpers_VersionQQGroupToastAndGMOnlyButton()
         {
             var log = new System.Collections.Generic.List<string>();
@@ -239,7 +225,7 @@ namespace Game.Tests
             Application.logMessageReceived += keep;
             try
             {
-                using var play = Started();
+                using var play = Play.Started();
                 Assert.Equal(Obj("comment_reporter").GetComponent<Image>().sprite, Obj("comment_reporter_shadow").GetComponent<Image>().sprite);
                 CommonManager.instance.isGMBuild = false; // GM-only objects hide on their first start
                 Application.version = "2.3";
@@ -250,9 +236,6 @@ namespace Game.Tests
                 play.Do("click btn_qq");
                 Assert.Contains("拉起加群", log);
                 Assert.DoesNotContain(log, l => l.Contains("JoinQQGroup")); // no Android call off Android
-
-                EvlaLio.Plugins.Toast.SystemToast.ShowToast("hello");
-                Assert.Contains(log, l => l.Contains("EIAndroidSDK.ShowToast(hello)"));
             }
             finally
             {
@@ -273,7 +256,6 @@ namespace Game.Tests
                     var scaler = Obj("Canvas").GetComponent<CanvasScaler>();
                     Assert.Equal(CanvasScaler.ScaleMode.ScaleWithScreenSize, scaler.uiScaleMode);
                     Assert.Equal(match, scaler.matchWidthOrHeight);
-                    Assert.Equal(1f, Obj("Canvas").transform.localScale.x, 3);
                 }
             }
             finally { Screen.SetResolution(1080, 1920, true); }

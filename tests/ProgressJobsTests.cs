@@ -12,14 +12,6 @@ namespace Game.Tests
     {
         static readonly string[] Keys = { "left", "up", "right", "down" };
 
-        static Play Started()
-        {
-            var play = new Play(seed: 3);
-            play.Do("click btn_start");
-            play.Do("click btn_tutorial_finish");
-            return play;
-        }
-
         // Moves round the four directions until done() holds; fails after max moves.
         static void MoveUntil(Play play, Func<bool> done, int max = 60)
         {
@@ -53,9 +45,9 @@ namespace Game.Tests
 
         // ---- G11 ----
         [Fact]
-        public void LevelUp_ExpFillsPanelVideoCloseGivesCrowsAndSavedTicket_PigThenLevelsUp()
+        public void LevelUp_ExpFillsPigThenLevelsUp_PanelVideoCloseGivesCrowsAndSavedTicket()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 4); // its next rate (A) grants other crows than the finished one (B)
             var m = play.Manager;
             var exp = m.levelUpSystem;
             var panel = m.GetComponentInChildren<LevelUpPanel>(true);
@@ -65,12 +57,31 @@ namespace Game.Tests
             Assert.Equal(1f, exp.slider.value);
             Assert.Equal("10", exp.text_maxValue.text);
 
-            MoveUntil(play, () => panel.gameObject.activeSelf);
-            Assert.Single(OnBoard<PigThreeCard>(m));
-            Assert.Contains(exp.currentRate.rateName, panel.text_Inverstor.text);
+            MoveUntil(play, () => OnBoard<PigThreeCard>(m).Length > 0); // the exp is full: the pig comes
             int crows = exp.data.crowCount;
+            Assert.NotEqual(exp.currentRate.crowCount, crows); // the finished rate's crows, not the next rate's
+            Assert.False(panel.gameObject.activeSelf);
+
+            // Three pigs met by different employees: the level rises, low cards go, stars, turn and handbook follow.
+            MoveUntil(play, () => m.level == 2);
+            Assert.All(m.gameController.GetAllNumberCards(), c => Assert.True(c.mValue > 2));
+            Assert.Equal(m.gameController.GetAllNumberCards().Sum(c => c.number).ToString(), m.text_marketValue.text);
+            Assert.Equal("天使轮", m.text_trunName.text);
+            Assert.Equal((1, 2), (m.starGrid.starCount, m.starGrid.maxStarCount));
+            Assert.True(m.starGrid.stars[0].high.activeSelf && m.starGrid.stars[1].gray.activeSelf);
+            Assert.Equal(2, m.handBookPanel.handBookCells[0].cardValue);
+
+            // The investor's panel: the first card let go, 种子轮 -> 天使轮, the crows to come.
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Contains(exp.currentRate.rateName, panel.text_Inverstor.text);
+            Assert.Contains("蜜蜂", panel.text_Inverstor.text);
+            Assert.Equal(("种子轮", "天使轮"), (panel.text_turn_last.text, panel.text_turn_current.text));
             Assert.Equal(crows + "天", panel.text_normal.text);
             Assert.Equal(crows + 3 + "天", panel.text_plus.text);
+            var shine = panel.GetComponentInChildren<SimpleRotate>().transform;
+            var angle = shine.localEulerAngles.z;
+            play.Do("wait 1");
+            Assert.Equal(30f, Mathf.DeltaAngle(angle, shine.localEulerAngles.z), 1); // SimpleRotate (G24)
             play.Do("click btn_levelup_video");
             play.Do("wait 0.5");
             Assert.Equal(0, exp.jumpTextGrid.childCount); // each jump text goes when it lands
@@ -78,38 +89,14 @@ namespace Game.Tests
             Assert.Equal(crows + 3, exp.data.crowCount);
             Assert.Equal(1, m.jSZ.data.freeCount);
             Assert.Contains("\"freeCount\":1", PlayerPrefs.GetString(JSZPanel.key));
-
-            // Three pigs met by different employees: the level rises, low cards go, stars, turn and handbook follow.
-            MoveUntil(play, () => m.level == 2);
-            Assert.All(m.gameController.GetAllNumberCards(), c => Assert.True(c.mValue > 2));
-            Assert.Equal("天使轮", m.text_trunName.text);
-            Assert.Equal((1, 2), (m.starGrid.starCount, m.starGrid.maxStarCount));
-            Assert.True(m.starGrid.stars[0].high.activeSelf && m.starGrid.stars[1].gray.activeSelf);
-            Assert.Equal(2, m.handBookPanel.handBookCells[0].cardValue);
             MoveUntil(play, () => OnBoard<CrowCard>(m).Length > 0, 4); // then the crows come
-        }
-
-        // The panel promises the crows the finished rate gives, not the next rate's.
-        [Fact]
-        public void LevelUpPanel_ShowsCrowsOfTheFinishedRate()
-        {
-            using var play = Started();
-            var exp = play.Manager.levelUpSystem;
-            exp.data.rateIndex = 0;
-            exp.data.exp = exp.levelUpNeedExp - 1;
-            play.Do("left");
-            var panel = play.Manager.GetComponentInChildren<LevelUpPanel>(true);
-            Assert.True(panel.gameObject.activeSelf);
-            Assert.NotEqual(0, exp.data.rateIndex);
-            Assert.Equal("5天", panel.text_normal.text);
-            Assert.Equal(5, exp.data.crowCount);
         }
 
         // ---- G12 ----
         [Fact]
         public void EffectCards_DoubleAndCrowDoubleTheirCard_PigTakesEachValueOnce()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             m.cardManager.countPig = 1; // a pig of a running event, not its last
             SetBoard(m, new[] { 1, -1, 0, 0 }, new[] { 3, -2, 0, 0 }, new[] { 2, -3, 0, 0 }, new[] { -3, 2, 0, 0 });
@@ -128,7 +115,7 @@ namespace Game.Tests
         [Fact]
         public void PigEvent_StaysNineDays_LeavesOnTheTenthWithTheFailureComment()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             var cards = m.cardManager;
             SetBoard(m, new[] { -3, 0, 0, 0 }, new int[4], new int[4], new[] { 0, 0, 0, 1 });
@@ -150,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void GeneratedCards_LevelUpCardRaisesLevel_InvestorAndMoneyLeave()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             var made = new[] { -6, -4, -5 }.Select(i => m.gameController.GenerateCard_Inlist(i)).ToArray();
             play.Do("wait 1");
@@ -164,7 +151,7 @@ namespace Game.Tests
         [Fact]
         public void HandBook_ShowsUnlockedAndLockedCells_PagesAndUnlocksTheNextCard()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var book = play.Manager.handBookPanel;
             play.Do("click btn_handbook");
             Assert.Equal(10, book.handBookCells.Count);
@@ -187,7 +174,7 @@ namespace Game.Tests
         [Fact]
         public void HandBook_UnlockingTheLastCellAddsALockedNext()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var book = play.Manager.handBookPanel;
             book.SetUnlockValue(10);
             play.Do("wait 0.5");
@@ -200,7 +187,7 @@ namespace Game.Tests
         [Fact]
         public void Rank_ProvinceBoardWithPlayerRow_ChinaUnlocked_LibrariesLocked()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 4); // 福建省福州市: the boards' names differ
             var m = play.Manager;
             var name = m.gameData.companyName;
             play.Do("click btn_rank");
@@ -214,17 +201,32 @@ namespace Game.Tests
             Assert.Equal("中国市值排行榜", pages.currentPage.GetComponent<RankPanel>().text_Title.text);
             Assert.Equal("btn_rank_next is not interactable now\n", play.Do("click btn_rank_next"));
             Assert.Equal(new[] { true, true, false, false, false }, m.rank.ranks.Select(r => r.isInitialized));
+
+            // Past the China board's threshold in play: the player row moves up, the board above opens, the top bar follows.
+            m.gameData.unLockValue = 14;
+            SetBoard(m, new[] { 0, 0, 0, 14 }, new int[4], new int[4], new int[4]);
+            play.Do("left");
+            Assert.Equal(1, m.rank.currentRankLevel);
+            Assert.Equal(new[] { false, true, false }, m.rank.ranks.Take(3).Select(r => r.usePlayerCell));
+            Assert.Equal(new[] { true, true, true, false, false }, m.rank.ranks.Select(r => r.isInitialized));
+            Assert.Equal(name.string_pv + name.mName + "有限公司", m.text_companyFullNames[0].text);
         }
 
         // Past the last threshold: every board opens, the player is on the last one, named from it.
         [Fact]
         public void Rank_PastEveryThreshold_UsesTheLastBoard()
         {
-            using var play = Started();
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback keep = (s, _, type) => { if (type == LogType.Exception) exceptions.Add(s); };
+            Application.logMessageReceived += keep;
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
-            m.levelUpSystem.data.rateIndex = 0; // keeps the level-up panel away
+            m.levelUpSystem.data.rateIndex = 0; // keeps the pig away
+            m.gameData.unLockValue = 37; // a value the handbook has already shown
             SetBoard(m, new[] { 0, 0, 0, 37 }, new int[4], new int[4], new int[4]);
             play.Do("left");
+            Application.logMessageReceived -= keep;
+            Assert.Empty(exceptions);
             Assert.Equal(4, m.rank.currentRankLevel);
             Assert.All(m.rank.ranks, r => Assert.True(r.isInitialized));
             Assert.Equal("地球" + m.gameData.companyName.mName + "有限公司", m.companyFullName);
@@ -233,11 +235,12 @@ namespace Game.Tests
             Assert.Equal("太阳系市值排行榜", page.text_Title.text);
             Assert.True(page.usePlayerCell && page.player_inRank.gameObject.activeSelf);
         }
-            // ---- G15 ----
+
+        // ---- G15 ----
         [Fact]
         public void Comments_UnlockCommentFilledTypedInWithTheNewcomersAvatar()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             var feed = m.commentManager;
             MoveUntil(play, () => m.gameData.unLockValue == 2);
@@ -255,7 +258,7 @@ namespace Game.Tests
         [Fact]
         public void Comments_PriorityQueue()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var feed = play.Manager.commentManager;
             Assert.Null(feed.currentComment);
             feed.ShowComment(new CommentDataReceive { content = "甲[未知]" }, new System.Collections.Generic.Dictionary<string, string>());
@@ -280,7 +283,7 @@ namespace Game.Tests
         [Fact]
         public void Satisfaction_MeterColourEmojiAndPercentFollowTheValue()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             void Shows(int value, Color fill, int emoji)
             {
@@ -308,7 +311,7 @@ namespace Game.Tests
         [Fact]
         public void DailyTicket_ClaimOnceAday_SavedAndPaysAHoliday()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             var jsz = m.jSZ;
             play.Do("click btn_jsz");
@@ -334,7 +337,7 @@ namespace Game.Tests
         [Fact]
         public void DailyTicket_ClaimAgainAfterTheReset_PaysARebuild()
         {
-            using var play = Started();
+            using var play = Play.Started(seed: 3);
             var m = play.Manager;
             var jsz = m.jSZ;
             jsz.data = new JSZData { freeCount = 0, hasGetted = true, lastRewardTime = DateTime.Now.AddDays(-1).Date.AddHours(4) };

@@ -57,31 +57,24 @@ namespace AnyThinkAds.Api
 
         // Tests set this to make every load answer onRewardedVideoAdLoadFail.
         public static bool FailLoads;
-        // How many ads were shown since the last Player.Reset.
-        public static int ShownCount { get; private set; }
-
-        // The real SDK keeps the last listener only; here every listener set since the last
-        // Player.Reset hears the callbacks, so two ad front ends (ADManagerTemplate, EIAD) each
-        // with its own ToponHandler both get their answers.
-        readonly List<ATRewardedVideoListener> listeners = new List<ATRewardedVideoListener>();
+        // As in the SDK, the last listener set hears the callbacks.
+        ATRewardedVideoListener listener;
         readonly HashSet<string> ready = new HashSet<string>();
         List<Action> pending = new List<Action>();
 
         ATRewardedVideo()
         {
             Player.Tick += _ => { var run = pending; pending = new List<Action>(); foreach (var a in run) a(); };
-            Player.Resetting += () => { pending.Clear(); ready.Clear(); listeners.Clear(); FailLoads = false; ShownCount = 0; };
+            Player.Resetting += () => { pending.Clear(); ready.Clear(); listener = null; FailLoads = false; };
         }
 
-        public void setListener(ATRewardedVideoListener listener) { if (listener != null && !listeners.Contains(listener)) listeners.Add(listener); }
-
-        void Each(Action<ATRewardedVideoListener> call) { foreach (var l in listeners.ToArray()) call(l); }
+        public void setListener(ATRewardedVideoListener listener) => this.listener = listener;
 
         public void loadVideoAd(string placementId, Dictionary<string, string> extra) => pending.Add(() =>
         {
-            if (FailLoads) { ready.Remove(placementId); Each(l => l.onRewardedVideoAdLoadFail(placementId, "-1", "stand-in: load failed")); return; }
+            if (FailLoads) { ready.Remove(placementId); listener?.onRewardedVideoAdLoadFail(placementId, "-1", "stand-in: load failed"); return; }
             ready.Add(placementId);
-            Each(l => l.onRewardedVideoAdLoaded(placementId));
+            listener?.onRewardedVideoAdLoaded(placementId);
         });
 
         public bool hasAdReady(string placementId) => ready.Contains(placementId);
@@ -89,16 +82,15 @@ namespace AnyThinkAds.Api
         // Plays on the next frame: start, end, reward, rewarded close.
         public void showAd(string placementId)
         {
-            if (!ready.Remove(placementId)) { pending.Add(() => Each(l => l.onRewardedVideoAdPlayFail(placementId, "-2", "stand-in: no ad ready"))); return; }
-            ShownCount++;
+            if (!ready.Remove(placementId)) { pending.Add(() => listener?.onRewardedVideoAdPlayFail(placementId, "-2", "stand-in: no ad ready")); return; }
             Debug.Log("ATRewardedVideo.showAd " + placementId);
             pending.Add(() =>
             {
                 var info = new ATCallbackInfo();
-                Each(l => l.onRewardedVideoAdPlayStart(placementId, info));
-                Each(l => l.onRewardedVideoAdPlayEnd(placementId, info));
-                Each(l => l.onReward(placementId, info));
-                Each(l => l.onRewardedVideoAdPlayClosed(placementId, true, info));
+                listener?.onRewardedVideoAdPlayStart(placementId, info);
+                listener?.onRewardedVideoAdPlayEnd(placementId, info);
+                listener?.onReward(placementId, info);
+                listener?.onRewardedVideoAdPlayClosed(placementId, true, info);
             });
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in of the AudioHelm synth (AudioHelm): makes no sound, records every note it is asked to play.
+// Stand-in of the AudioHelm synth (AudioHelm): makes no sound, logs and records every note it is asked to play.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,24 +30,18 @@ namespace AudioHelm
         public static readonly List<PlayedNote> Played = new List<PlayedNote>();
         static HelmController() { Player.Resetting += () => Played.Clear(); }
 
-        List<PlayedNote> played;
-        public List<PlayedNote> PlayedHere => played ??= new List<PlayedNote>();
+        public void NoteOn(int note, float velocity = 1f, float length = 0f) => Record(this, note, velocity, length);
 
-        public void NoteOn(int note, float velocity = 1f, float length = 0f) => Record(this, PlayedHere, note, velocity, length);
-
-        internal static void Record(MonoBehaviour by, List<PlayedNote> own, int note, float velocity, float length)
+        internal static void Record(MonoBehaviour by, int note, float velocity, float length)
         {
             var p = new PlayedNote { instrument = by.name, note = note, velocity = velocity, length = length, time = Time.time };
-            own.Add(p);
             Played.Add(p);
+            Debug.Log("AudioHelm " + p);
         }
     }
 
     public class Sampler : MonoBehaviour
     {
-        List<PlayedNote> played;
-        public List<PlayedNote> PlayedHere => played ??= new List<PlayedNote>();
-
-        public void NoteOn(int note, float velocity = 1f) => HelmController.Record(this, PlayedHere, note, velocity, 0f);
+        public void NoteOn(int note, float velocity = 1f) => HelmController.Record(this, note, velocity, 0f);
     }
 }

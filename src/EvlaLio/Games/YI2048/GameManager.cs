@@ -1617,6 +1617,8 @@ namespace EvlaLio.Games.YI2048
             // The day counter has to advance before the checks below. They read year, month and
             // day from it, so moving this line would shift every report by one day.
             gameData.operationCount++;
+            // The board's value is summed again: an action changed the board without a move.
+            gameController.RefreshAllNumberSummation();
             
             CheckUnlockReport();
             CheckDateReport();
@@ -1704,6 +1706,7 @@ namespace EvlaLio.Games.YI2048
         private void RefreshRankData()
         {
             rank.RefreshRank();
+            RefreshCompanyName();
         }
     }
 }

@@ -1,4 +1,3 @@
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
@@ -27,7 +26,7 @@ namespace EvlaLio.Games.YI2048
                 await request.SendWebRequest();
                 if (string.IsNullOrEmpty(request.error))
                 {
-                    address.adcode = (int)JObject.Parse(request.downloadHandler.text)["adcode"];
+                    address = request.downloadHandler.text.DeserializeObject<Address>();
                     onDone?.Invoke();
                 }
                 else

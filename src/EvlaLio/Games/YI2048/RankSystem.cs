@@ -291,10 +291,11 @@ namespace EvlaLio.Games.YI2048
             if (currentRankLevel != level)
             {
                 // Unlocks every panel from 0 up to the new level that has not been initialised
-                // yet, so skipped levels are filled in.
+                // yet, so skipped levels are filled in; the new level's own unlock opens the board
+                // above it and moves the player cell there.
                 for (int i = 0; i <= level; i++)
                 {
-                    if (!ranks[i].isInitialized)
+                    if (!ranks[i].isInitialized || i == level)
                     {
                         UnlockNewRank(i);
                     }

@@ -2,13 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvlaLio.Plugins.UIEngine;
 using Newtonsoft.Json;
-using EvlaLio.SubGames.Sub2048;
 
 namespace EvlaLio.Games.YI2048
 {
     /// <summary>
-    /// Keeps mute, music and effect volume as one JSON string in PlayerPrefs under key_Settings, and
-    /// pushes them to AudioListener, the effect source and the UI.
+    /// Keeps mute and music volume as one JSON string in PlayerPrefs under key_Settings, and pushes
+    /// them to AudioListener and the UI.
     /// </summary>
     public class SettingManager : MonoBehaviour
     {
@@ -32,7 +31,7 @@ namespace EvlaLio.Games.YI2048
             /// 全局震动音效
             /// </summary>
             [JsonProperty("Volume_AudioEffect")]
-            public float volume_audioEffect = 1f;
+            public float volume_audioEffect = 1f;//暂时不用
             
         }
 
@@ -59,15 +58,6 @@ namespace EvlaLio.Games.YI2048
                 slider_volume_music.onValueChanged.AddListener((float x) =>
                 {
                     settingData.volume_music = x;
-                    Apply();
-                });
-            }
-
-            if (slider_volume_audioEffect)
-            {
-                slider_volume_audioEffect.onValueChanged.AddListener((float x) =>
-                {
-                    settingData.volume_audioEffect = x;
                     Apply();
                 });
             }
@@ -117,14 +107,6 @@ namespace EvlaLio.Games.YI2048
             if (slider_volume_music)
             {
                 slider_volume_music.SetValueWithoutNotify(settingData.volume_music);
-            }
-            if (slider_volume_audioEffect)
-            {
-                slider_volume_audioEffect.SetValueWithoutNotify(settingData.volume_audioEffect);
-            }
-            if (AudioManager.instance && AudioManager.instance.audio_effct)
-            {
-                AudioManager.instance.audio_effct.volume = settingData.volume_audioEffect;
             }
 
             Save();

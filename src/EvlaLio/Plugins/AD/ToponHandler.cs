@@ -11,7 +11,7 @@ namespace EvlaLio.Plugins.AD
         string appKey = "YOUR_TOPON_APP_KEY";
         string appID = "YOUR_TOPON_APP_ID";
 
-        ATCallbackListener atCallbackListener;
+        static ATCallbackListener atCallbackListener;
 
         /// <summary>
         /// Debug logging is on and the sub channel is a test value; both go to the SDK as given
@@ -40,7 +40,8 @@ namespace EvlaLio.Plugins.AD
             ATSDKAPI.initSDK(appID, appKey);
 
 
-            // Kept across repeated Init calls, so pending play callbacks are not lost.
+            // One listener for every handler, kept across repeated Init calls: the SDK keeps only
+            // the last listener set, so no handler's pending play callbacks are lost.
             if (atCallbackListener == null)
             {
                 atCallbackListener = new ATCallbackListener();

@@ -266,6 +266,7 @@ namespace EvlaLio.SubGames.Sub2048
             level++;
             ClearLowValueCard(endDelete);
             Comand_ClearUnDo();
+            evt_onLevelUp.Invoke();
         }
 
         public void Act_LevelUpTo(int level)
@@ -723,6 +724,7 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 GenerateBasicCard();
             }
+            RefreshAllNumberSummation();
 
             foreach (var card in removedList)
             {
