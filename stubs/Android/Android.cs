@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         protected readonly string className;
         protected AndroidJavaObject(string className, bool quiet) { this.className = className; }
-        public AndroidJavaObject(string className, params object[] args) : this(className, true) { Log("<new>", args); }
 
         protected void Log(string what, object[] args) =>
             Debug.Log($"[Android stand-in] {className}.{what}({string.Join(", ", (args ?? new object[0]).Select(a => a?.ToString() ?? "null"))})");
@@ -17,7 +16,6 @@ namespace UnityEngine
             typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + member, true) : default;
 
         public void Call(string method, params object[] args) => Log(method, args);
-        public T Call<T>(string method, params object[] args) { Log(method, args); return Result<T>(method); }
         public void CallStatic(string method, params object[] args) => Log(method, args);
         public T CallStatic<T>(string method, params object[] args) { Log(method, args); return Result<T>(method); }
         public T GetStatic<T>(string field) { Log(field, null); return Result<T>(field); }

@@ -13,7 +13,6 @@ namespace TMPro
         [SerializeField] internal string m_text = "";
         [SerializeField] internal float m_fontSize = 36f;
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
-        public float fontSize { get => m_fontSize; set => m_fontSize = value; }
         // Width of the longest line; height of the lines wrapped at the current rect width.
         public float preferredWidth => TextLayout.Width(m_text, m_fontSize);
         public float preferredHeight => TextLayout.Height(m_text, m_fontSize, TextLayout.WrapWidth(this));
@@ -47,13 +46,8 @@ namespace TMPro
         public class OptionData
         {
             [SerializeField] internal string m_Text;
-            [SerializeField] internal Sprite m_Image;
             public OptionData() { }
-            public OptionData(string text) => m_Text = text;
-            public OptionData(Sprite image) => m_Image = image;
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
@@ -78,7 +72,6 @@ namespace TMPro
             if (captionText) captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? "" : "";
         }
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
         public bool IsExpanded => expanded;

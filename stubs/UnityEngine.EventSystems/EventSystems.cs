@@ -21,17 +21,12 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) => this.eventSystem = eventSystem;
         public EventSystem eventSystem { get; }
-        public bool used { get; private set; }
-        public void Use() => used = true;
-        public void Reset() => used = false;
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; } = -1;
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
@@ -53,13 +48,11 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
         public int index;
         public int depth;
         public Vector2 screenPosition;
         public Vector3 worldPosition;
         public bool isValid => gameObject != null;
-        public void Clear() => this = default;
         public override string ToString() => gameObject ? $"{gameObject.name} (index {index})" : "(none)";
     }
 
@@ -130,8 +123,8 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
-        UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
+        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6,
+        InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
@@ -182,12 +175,6 @@ namespace UnityEngine.EventSystems
 
         // Click on a given object (pressed at its centre): enter, down, up, click, exit. Returns the object that took the click, or null.
         public static GameObject Click(GameObject target) => Tap(target, ScreenPoint(target));
-
-        // A finger tap at a screen point: whatever is topmost there receives it (may be nothing; Input still sees the tap).
-        public static GameObject ClickAt(Vector2 screenPos) => Tap(RaycastAt(screenPos).Select(r => r.gameObject).FirstOrDefault(), screenPos);
-
-        // Press at the object's screen point as a finger would: the topmost UI there gets it, as with ClickAt (a card under a panel is not reached).
-        public static GameObject Press(GameObject target) => ClickAt(ScreenPoint(target));
 
         // Drag from one screen point to another in `steps` moves: down, (potential drag), begin drag past the threshold, drag, up, click if still eligible, end drag.
         // A null target means whatever is topmost at `from`.

@@ -63,7 +63,6 @@ namespace UnityEngine.UI
         [SerializeField] internal string m_Text = "";
         [SerializeField] internal int m_FontSize = 14;
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
         public virtual float preferredWidth => TextLayout.Width(m_Text, m_FontSize);
         public virtual float preferredHeight => TextLayout.Height(m_Text, m_FontSize, TextLayout.WrapWidth(this));
     }
@@ -121,7 +120,6 @@ namespace UnityEngine.UI
 
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value, true); } }
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
         public float normalizedValue
         {
@@ -183,34 +181,11 @@ namespace UnityEngine.UI
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool Vertical => true; }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { protected override bool Vertical => false; }
 
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
-        public Vector2 cellSize = new Vector2(100f, 100f);
-        public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
-        public override void SetLayout()
-        {
-            var a = Area; var cs = Children;
-            int cols = constraint == Constraint.FixedColumnCount ? constraintCount
-                : constraint == Constraint.FixedRowCount ? (cs.Count + constraintCount - 1) / Math.Max(1, constraintCount)
-                : (int)((a.width + spacing.x + 0.001f) / (cellSize.x + spacing.x));
-            cols = Math.Max(1, cols);
-            for (int i = 0; i < cs.Count; i++)
-            {
-                cs[i].sizeDelta = cellSize;
-                cs[i].anchorMin = cs[i].anchorMax = new Vector2(0.5f, 0.5f);
-                Place(cs[i], a.xMin + (i % cols) * (cellSize.x + spacing.x), a.yMax - (i / cols) * (cellSize.y + spacing.y));
-            }
-        }
-    }
-
     // A root Canvas with a CanvasScaler is sized and placed as Unity's overlay canvas: centred on the screen, sizeDelta = screen / scale, localScale = scale.
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
+        public enum ScaleMode { ScaleWithScreenSize = 1 }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
         public ScaleMode uiScaleMode;
         public ScreenMatchMode screenMatchMode;

@@ -7,9 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -19,14 +16,7 @@ namespace UnityEngine.Events
         internal List<Delegate> persistent = new List<Delegate>();
         internal List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => persistent.Count;
-        public Object GetPersistentTarget(int index) => persistent[index].Target as Object;
-        public string GetPersistentMethodName(int index) => persistent[index].Method.Name;
-        public void RemoveAllListeners() => runtime.Clear();
-
-        protected void AddPersistent(Delegate d) { if (d != null) persistent.Add(d); }
         protected void Add(Delegate d) { if (d != null) runtime.Add(d); }
-        protected void Remove(Delegate d) { int i = runtime.FindLastIndex(x => x.Equals(d)); if (i >= 0) runtime.RemoveAt(i); }
         // Snapshot, so listeners added or removed during Invoke take effect next time; a throwing listener is logged and the rest still run.
         protected void Each<TD>(Action<TD> call) where TD : Delegate
         {
@@ -59,8 +49,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
         public void Invoke() => Each<UnityAction>(a => a());
     }
 
@@ -68,39 +56,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void AddPersistentListener(UnityAction<T0> call) => AddPersistent(call);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
         public void Invoke(T0 arg0) => Each<UnityAction<T0>>(a => a(arg0));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void AddPersistentListener(UnityAction<T0, T1> call) => AddPersistent(call);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
-        public void Invoke(T0 arg0, T1 arg1) => Each<UnityAction<T0, T1>>(a => a(arg0, arg1));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void AddPersistentListener(UnityAction<T0, T1, T2> call) => AddPersistent(call);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => Each<UnityAction<T0, T1, T2>>(a => a(arg0, arg1, arg2));
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => Remove(call);
-        public void AddPersistentListener(UnityAction<T0, T1, T2, T3> call) => AddPersistent(call);
-        public void AddPersistentListener(UnityAction call) => AddPersistent(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => Each<UnityAction<T0, T1, T2, T3>>(a => a(arg0, arg1, arg2, arg3));
     }
 }

@@ -1,11 +1,10 @@
-// Stand-in of the Unity engine (UnityEngine): the player loop driven by the host (Player), lifecycle messages, coroutines, the frame SynchronizationContext and awaiters.
+// Stand-in of the Unity engine (UnityEngine): the player loop driven by the host (Player), lifecycle messages, coroutines and the frame SynchronizationContext.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace UnityEngine
@@ -27,10 +26,6 @@ namespace UnityEngine
 
         public static event Action<float> Tick;
         public static event Action Resetting;
-
-        // Root GameObjects of the world in sibling order (host/tests start from here).
-        public static GameObject[] Roots => roots.Where(t => !t.destroyed).Select(t => t.gameObject).ToArray();
-        public static SynchronizationContext Context => context;
 
         public static void Reset(string persistentDataPath, int seed)
         {
@@ -227,7 +222,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -320,7 +315,7 @@ namespace UnityEngine
     public class YieldInstruction { }
     public sealed class Coroutine : YieldInstruction
     {
-        internal MonoBehaviour owner; internal IEnumerator root; internal string methodName;
+        internal MonoBehaviour owner; internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done; internal int frame, kind; internal float resumeAt; internal object waitOn;
     }
@@ -353,34 +348,14 @@ namespace UnityEngine
         }
         public override void Reset() => end = -1f;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => predicate();
-    }
 
-    // Subclasses call SetDone() from any thread; isDone and completed are observed on the frame loop.
+    // Subclasses call SetDone() from any thread; isDone is observed on the frame loop.
     public class AsyncOperation : YieldInstruction
     {
         readonly FrameContext ctx = Player.context;
         volatile bool done;
         Action<AsyncOperation> onCompleted;
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else onCompleted += value; }
-            remove => onCompleted -= value;
-        }
         protected internal void SetDone() => ctx.Post(_ =>
         {
             if (done) return;
@@ -388,22 +363,5 @@ namespace UnityEngine
             var h = onCompleted; onCompleted = null;
             h?.Invoke(this);
         }, null);
-    }
-
-    public readonly struct FrameAwaiter : INotifyCompletion
-    {
-        readonly Func<bool> ready; readonly bool eof, completed;
-        internal FrameAwaiter(Func<bool> ready, bool eof, bool completed) { this.ready = ready; this.eof = eof; this.completed = completed; }
-        public bool IsCompleted => completed;
-        public void OnCompleted(Action continuation) => Player.AddWait(ready, continuation, eof);
-        public void GetResult() { }
-    }
-
-    public static class AwaitExtensions
-    {
-        public static FrameAwaiter GetAwaiter(this WaitForSeconds w) { float end = Time.time + w.seconds; return new FrameAwaiter(() => Time.time + 1e-6f >= end, false, false); }
-        public static FrameAwaiter GetAwaiter(this WaitForSecondsRealtime w) { float end = Time.realtimeSinceStartup + w.waitTime; return new FrameAwaiter(() => Time.realtimeSinceStartup + 1e-6f >= end, false, false); }
-        public static FrameAwaiter GetAwaiter(this WaitForEndOfFrame w) => new FrameAwaiter(() => true, true, false);
-        public static FrameAwaiter GetAwaiter(this AsyncOperation op) => new FrameAwaiter(() => op.isDone, false, op.isDone);
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     public class Transform : Component, IEnumerable
     {
@@ -17,7 +17,6 @@ namespace UnityEngine
         internal Vector3 localScl = Vector3.one;
 
         internal Transform() { }
-        public bool hasChanged { get; set; }
 
         // ---- hierarchy ----
         public Transform parent { get => parentT; set => SetParent(value, true); }
@@ -55,17 +54,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null, true); }
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == (object)p) return true; return false; }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
@@ -86,22 +74,11 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT != null ? Vector3.Scale(parentT.lossyScale, localScl) : localScl;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? rotation * t : t;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRot = localRot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -114,9 +91,6 @@ namespace UnityEngine
             q = Quaternion.Inverse(localRot) * (q - localPos);
             return new Vector3(Div(q.x, localScl.x), Div(q.y, localScl.y), Div(q.z, localScl.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         internal virtual void CopyLocalTo(Transform t) { t.localPos = localPos; t.localRot = localRot; t.localScl = localScl; }
@@ -138,7 +112,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 
         Vector2 aMin = new Vector2(0.5f, 0.5f), aMax = new Vector2(0.5f, 0.5f), piv = new Vector2(0.5f, 0.5f);
         Vector2 size = new Vector2(100f, 100f);
@@ -152,27 +125,12 @@ namespace UnityEngine
             get => new Vector2(localPos.x, localPos.y) - AnchorRef;
             set { var p = value + AnchorRef; localPos = new Vector3(p.x, p.y, localPos.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPos.z); }
-            set { anchoredPosition = value; localPos.z = value.z; }
-        }
         public Vector2 anchorMin { get => aMin; set { var a = anchoredPosition; aMin = value; anchoredPosition = a; } }
         public Vector2 anchorMax { get => aMax; set { var a = anchoredPosition; aMax = value; anchoredPosition = a; } }
         public Vector2 pivot { get => piv; set { var a = anchoredPosition; piv = value; anchoredPosition = a; } }
         public Vector2 sizeDelta { get => size; set => size = value; }
         Vector2 Size => Vector2.Scale(ParentRect.size, aMax - aMin) + size;
         public Rect rect { get { var s = Size; return new Rect(-piv.x * s.x, -piv.y * s.y, s.x, s.y); } }
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Vector2.Scale(size, piv);
-            set { var d = value - offsetMin; size -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - piv); }
-        }
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(size, Vector2.one - piv);
-            set { var d = value - offsetMax; size += d; anchoredPosition += Vector2.Scale(d, piv); }
-        }
         public void SetSizeWithCurrentAnchors(Axis axis, float s)
         {
             int i = (int)axis;
@@ -189,7 +147,6 @@ namespace UnityEngine
             GetLocalCorners(corners);
             for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
-        public void ForceUpdateRectTransforms() { }
 
         internal override void CopyLocalTo(Transform t)
         {
