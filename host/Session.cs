@@ -162,7 +162,7 @@ namespace Host
             }
             else at = FreePoint(go);
             var target = Top(at);
-            Input.SetMouse(at, isDown: true, isHeld: true);
+            Input.SetMouse(at, isDown: true);
             Player.Frame(1f / 60f);
             if (target) PointerInput.Click(target);
             Input.SetMouse(at, isUp: true);

@@ -183,7 +183,7 @@ namespace UnityEngine.EventSystems
             var es = EventSystem.current;
             var hit = target ? default(RaycastResult) : RaycastAt(from).FirstOrDefault();
             target = target ? target : hit.gameObject;
-            Input.SetMouse(from, isDown: true, isHeld: true, isUp: true);
+            Input.SetMouse(from, isDown: true, isUp: true);
             var e = Down(es, target, from, hit);
             if (target == null) return;
             Vector2 last = from;
@@ -212,7 +212,7 @@ namespace UnityEngine.EventSystems
 
         static GameObject Tap(GameObject target, Vector2 pos)
         {
-            Input.SetMouse(pos, isDown: true, isHeld: true, isUp: true);
+            Input.SetMouse(pos, isDown: true, isUp: true);
             if (target == null) return null;
             var e = Down(EventSystem.current, target, pos, default);
             return Up(e, target);

@@ -1,7 +1,6 @@
-// Stand-in of the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with persistent (scene-bound, copied by Instantiate) and runtime listeners.
+// Stand-in of the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with runtime listeners.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -11,20 +10,15 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        // Persistent listeners are what the scene file holds: Instantiate copies them, re-pointing targets inside the copied tree.
         // Runtime listeners (AddListener) are not serialized: Instantiate does not copy them (as in Unity).
-        internal List<Delegate> persistent = new List<Delegate>();
         internal List<Delegate> runtime = new List<Delegate>();
 
         protected void Add(Delegate d) { if (d != null) runtime.Add(d); }
         // Snapshot, so listeners added or removed during Invoke take effect next time; a throwing listener is logged and the rest still run.
         protected void Each<TD>(Action<TD> call) where TD : Delegate
         {
-            var list = new List<Delegate>(persistent); int n = list.Count; list.AddRange(runtime);
-            for (int i = 0; i < list.Count; i++)
+            foreach (var d in runtime.ToArray())
             {
-                var d = list[i];
-                if (i < n && d.Target is Object o && !o) continue;
                 try
                 {
                     if (d is TD td) call(td);
@@ -34,13 +28,10 @@ namespace UnityEngine.Events
             }
         }
 
-        internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
+        internal UnityEventBase CloneFor()
         {
             var c = (UnityEventBase)MemberwiseClone();
             c.runtime = new List<Delegate>();
-            c.persistent = new List<Delegate>();
-            foreach (var d in persistent)
-                c.persistent.Add(d.Target is Object t && map.TryGetValue(t, out var nt) ? Delegate.CreateDelegate(d.GetType(), nt, d.Method) : d);
             return c;
         }
     }

@@ -40,7 +40,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static readonly bool[] mDown = new bool[3], mHeld = new bool[3], mUp = new bool[3];
+        static readonly bool[] mDown = new bool[3], mUp = new bool[3];
         static Touch[] touchArr = new Touch[0];
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
@@ -50,15 +50,15 @@ namespace UnityEngine
 
         // ---- host API ----
         public static void PressKey(KeyCode k) { down.Add(k); }
-        public static void SetMouse(Vector3 position, bool isDown = false, bool isHeld = false, bool isUp = false, int button = 0)
+        public static void SetMouse(Vector3 position, bool isDown = false, bool isUp = false, int button = 0)
         {
             mousePosition = position;
-            mDown[button] = isDown; mHeld[button] = isHeld || isDown; mUp[button] = isUp;
+            mDown[button] = isDown; mUp[button] = isUp;
         }
         internal static void EndFrame()
         {
             down.Clear();
-            Array.Clear(mDown, 0, 3); Array.Clear(mHeld, 0, 3); Array.Clear(mUp, 0, 3);
+            Array.Clear(mDown, 0, 3); Array.Clear(mUp, 0, 3);
             touchArr = new Touch[0];
         }
         internal static void ResetAll() { EndFrame(); mousePosition = Vector3.zero; }
@@ -232,7 +232,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) => m_Type0 = requiredComponent;
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }

@@ -152,7 +152,7 @@ namespace UnityEngine
                 foreach (var e in src) nl.Add(Copy(e, map, depth + 1));
                 return nl;
             }
-            if (v is UnityEventBase ev) return ev.CloneFor(map);
+            if (v is UnityEventBase ev) return ev.CloneFor();
             if (!IsSerializableType(t)) return v;
             object c;
             if (t.IsValueType) c = v; // boxed copy

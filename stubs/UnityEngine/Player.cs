@@ -16,8 +16,6 @@ namespace UnityEngine
         internal static readonly List<Component> behaviours = new List<Component>();
         internal static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
         class Wait { public int frame; public Func<bool> ready; public Action k; public bool eof; }
         static readonly List<Wait> waits = new List<Wait>();
         internal static FrameContext context = new FrameContext();
@@ -31,7 +29,7 @@ namespace UnityEngine
         {
             foreach (var t in roots.ToList()) { try { DestroyNow(t.gameObject); } catch (Exception e) { Debug.LogException(e); } }
             foreach (var o in all.ToList()) o.destroyed = true;
-            all.Clear(); roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
+            all.Clear(); roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear();
             lock (waits) waits.Clear();
             context = new FrameContext();
             SynchronizationContext.SetSynchronizationContext(context);
@@ -59,7 +57,6 @@ namespace UnityEngine
                 if (CallMessage(c, "Start") is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
             }
             UpdatePhase("Update");
-            RunInvokes();
             StepCoroutines(false);
             PumpAsync(false);
             if (Tick != null)
@@ -182,7 +179,6 @@ namespace UnityEngine
             {
                 StopCoroutines(mb, _ => true);
                 if (c.awoken) CallMessage(c, "OnDestroy");
-                invokes.RemoveAll(i => i.owner == (object)mb);
             }
             c.destroyed = true;
             all.Remove(c);
@@ -197,20 +193,6 @@ namespace UnityEngine
                 foreach (var d in due) DestroyNow(d.obj);
             }
             behaviours.RemoveAll(c => c.destroyed);
-        }
-
-        // ---- Invoke ----
-        static void RunInvokes()
-        {
-            foreach (var inv in invokes.Where(i => i.at <= Time.time + 1e-6f).ToList())
-            {
-                if (!invokes.Contains(inv)) continue;
-                if (inv.repeat > 0f) inv.at += inv.repeat; else invokes.Remove(inv);
-                if (inv.owner.destroyed) continue;
-                var m = FindMethod(inv.owner.GetType(), inv.method, null);
-                if (m == null) Debug.LogError($"Trying to Invoke method: {inv.owner.GetType().Name}.{inv.method} couldn't be called.");
-                else Call(inv.owner, m, null);
-            }
         }
 
         // ---- coroutines ----
@@ -354,14 +336,7 @@ namespace UnityEngine
     {
         readonly FrameContext ctx = Player.context;
         volatile bool done;
-        Action<AsyncOperation> onCompleted;
         public bool isDone => done;
-        protected internal void SetDone() => ctx.Post(_ =>
-        {
-            if (done) return;
-            done = true;
-            var h = onCompleted; onCompleted = null;
-            h?.Invoke(this);
-        }, null);
+        protected internal void SetDone() => ctx.Post(_ => done = true, null);
     }
 }
