@@ -401,15 +401,19 @@ namespace Host
             var tabs = Go("mode_tabs", win, 0, -120, 800, 100).AddComponent<Catalogue>();
             string[] modes = { "公司模式", "经典模式" };
             for (int i = 0; i < modes.Length; i++)
-            {
-                var tab = Btn("tab_mode_" + i, tabs.transform, modes[i], null, -200 + 400 * i, 0, 360, 100);
-                var title = tab.gameObject.AddComponent<CatalogueTitle>();
-                tab.onClick.AddListener(title.ToSelectThisTitle);
-                tabs.titles.Add(title);
-            }
+                Tab(tabs, "tab_mode_" + i, modes[i], -200 + 400 * i, 0, 360, 100);
             ng.gameModelSelector = tabs;
             Btn("btn_start", win, "开始创业", gm.OnStartNewGame, 0, -500, 400, 120);
             return ng;
+        }
+
+        // A tab of the catalogue: a button that selects its title.
+        static void Tab(Catalogue book, string name, string label, float x, float y, float w, float h)
+        {
+            var tab = Btn(name, book.transform, label, null, x, y, w, h);
+            var title = tab.gameObject.AddComponent<CatalogueTitle>();
+            tab.onClick.AddListener(title.ToSelectThisTitle);
+            book.titles.Add(title);
         }
 
         // TurtorialPanel hides itself in Awake, so it is active in the scene and the GameManager holds it.
@@ -435,10 +439,7 @@ namespace Host
                 page.instanceHideOnClose = true;
                 Text("tutorial_text_" + i, page.transform, lines[i], 0, 0, 860, 600);
                 pages.pages.Add(page);
-                var tab = Btn("tab_tutorial_" + i, book.transform, (i + 1).ToString(), null, -200 + 200 * i, 560, 150, 80);
-                var title = tab.gameObject.AddComponent<CatalogueTitle>();
-                tab.onClick.AddListener(title.ToSelectThisTitle);
-                book.titles.Add(title);
+                Tab(book, "tab_tutorial_" + i, (i + 1).ToString(), -200 + 200 * i, 560, 150, 80);
             }
             tp.catalogue = book;
             Btn("btn_tutorial_finish", win, "开始吧", tp.FinishTutorial, 0, -560, 200, 100);
