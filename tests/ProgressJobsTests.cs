@@ -181,6 +181,14 @@ namespace Game.Tests
             Assert.Equal(11, book.handBookCells.Count);
             Assert.True(book.handBookCells[9].isUnlocked);
             Assert.Equal((11, false), (book.handBookCells[10].cardValue, book.handBookCells[10].isUnlocked));
+
+            // After a rebuild above MinCardCount, the next unlock still has its cell and a locked one after it.
+            book.SetUnlockValueWithoutNotify(12);
+            book.SetUnlockValue(13);
+            play.Do("wait 0.5");
+            Assert.Equal(14, book.handBookCells.Count);
+            Assert.True(book.handBookCells[12].isUnlocked);
+            Assert.Equal((14, false), (book.handBookCells[13].cardValue, book.handBookCells[13].isUnlocked));
         }
 
         // ---- G14 ----

@@ -98,9 +98,9 @@ namespace EvlaLio.Games.YI2048
                 Destroy(cell.gameObject);
             }
             handBookCells.Clear();
-            // Builds cells from startValue up to value, at least MinCardCount; e.g. level 1 and
-            // value 4 gives 4, raised to 10.
-            var generateCount = value + 1 - startValue;
+            // Builds cells from startValue up to one locked cell past value, at least MinCardCount;
+            // e.g. level 1 and value 4 gives 5, raised to 10.
+            var generateCount = value + 2 - startValue;
             var count = generateCount > MinCardCount ? generateCount : MinCardCount;
             for (int i = 0; i < count; i++)
             {
