@@ -138,6 +138,7 @@ namespace EvlaLio.SubGames.Sub2048
             // hidden until it ends.
             isGameTiming = false;
             level = 1;
+            operationCount = 0;
             ClearAllCard();
             PlayStartGameAnimton();
             ResetScore();
@@ -316,6 +317,11 @@ namespace EvlaLio.SubGames.Sub2048
                 mergeCount = 0;
                 return;
             }
+            if (!(moveDir == MoveDirection.Up ? canMoveUp : moveDir == MoveDirection.Down ? canMoveDown : moveDir == MoveDirection.Left ? canMoveLeft : canMoveRight))
+            {
+                mergeCount = 0;
+                return;
+            }
 
             //卡片移动状态
             isCardMoving = true;
@@ -349,8 +355,6 @@ namespace EvlaLio.SubGames.Sub2048
                 case MoveDirection.Right:
                     Input_Right(ref onMergeEnd, ref onMoveEnd, out tempMerge); break;
             }
-            // mergeCount is zero when the direction has no valid move. Even so, a snapshot has
-            // already been saved and a new card will still spawn.
             mergeCount = tempMerge;
             onMergeEnd();
             MoveEnd(onMoveEnd);

@@ -65,7 +65,7 @@ namespace EvlaLio.SubGames.Sub2048
             }
             else
             {
-                v = -1;
+                v = t2 ? -1 : 0;
             }
             return v;
         }

@@ -1162,9 +1162,6 @@ namespace EvlaLio.SubGames.Sub2048
                         if (numberCard.mValue <= value)
                         {
                             cards.Add(numberCard);
-                            // This count also removes the counted cards from CardArray without
-                            // destroying them, leaving their objects on screen.
-                            CardArray[i][j] = null;
                         }
                     }
                 }
@@ -1390,11 +1387,16 @@ namespace EvlaLio.SubGames.Sub2048
                 mergeCount = 0;
                 return;
             }
+            if (!(moveDir == MoveDirection.Up ? canMoveUp : moveDir == MoveDirection.Down ? canMoveDown : moveDir == MoveDirection.Left ? canMoveLeft : canMoveRight))
+            {
+                mergeCount = 0;
+                return;
+            }
             // The busy flag is set before the snapshot and cleared only by the end-of-move
             // callback, so input during animation is ignored.
             isCardMoving = true;
             // The snapshot is taken before moving so undo returns the board as it was before this
-            // move, even if no line moves.
+            // move.
             Comand_Do();
             PlayMoveSound();
             UnityAction OnMovingEnd = null;
@@ -1515,8 +1517,6 @@ namespace EvlaLio.SubGames.Sub2048
         /// <param name="OnMoveEnd"></param>
         public void Input_Up(ref UnityAction OnMoveEnd, out int mergeCount)
         {
-            // A blocked direction returns no actions and no merges, yet the caller still
-            // snapshots, counts a day and spawns a card.
             if (!canMoveUp)
             {
                 Debug.Log("没有可以向上执行的操作");
@@ -1625,6 +1625,7 @@ namespace EvlaLio.SubGames.Sub2048
         {
             isGameTiming = false;
             level = 1; // 重开游戏的时候恢复初始等级
+            operationCount = 0;
             ClearAllCard();
             PlayStartGameAnimton(); // 按钮消失动画
             ResetScore(); // 本局分数初始化

@@ -68,10 +68,10 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 return 0;
             }
-            // A zero b with differing fields counts a as greater.
+            // A zero b, in any unit, is compared by the sign of a.
             if (b.value == 0)//b为0时无有特例
             {
-                return 1;
+                return a.value.CompareTo(0);
             }
             var complex_a = a.complex;
             var complex_b = b.complex;
@@ -88,7 +88,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 return 1;
             }
-            return -1;
+            return part_diff < 0 ? -1 : 0;
         }
 
         public int CompareTo(SuperNumber other)
@@ -200,12 +200,8 @@ namespace EvlaLio.SubGames.Sub2048 {
                     return null;
             }
             // The result keeps a's unit, and b is scaled to it. Example: 2 unit 0 + 3 unit 1 gives
-            // 3002 unit 0.
-            return new SuperNumber()
-            {
-                value = (int)(a.value + b.value * Mathf.Pow(1000, b.unit - a.unit)),
-                unit = a.unit
-            };
+            // 3002 unit 0. A sum past the int range moves up one unit per 1000.
+            return Fit(a.value + b.value * System.Math.Pow(1000, b.unit - a.unit), a.unit);
 
         }
         public static SuperNumber operator -(SuperNumber a, SuperNumber b)
@@ -221,11 +217,17 @@ namespace EvlaLio.SubGames.Sub2048 {
                     return null;
             }
 
-            return new SuperNumber()
+            return Fit(a.value - b.value * System.Math.Pow(1000, b.unit - a.unit), a.unit);
+        }
+
+        static SuperNumber Fit(double value, int unit)
+        {
+            while (System.Math.Abs(value) > int.MaxValue)
             {
-                value = (int)(a.value - b.value * Mathf.Pow(1000, b.unit - a.unit)),
-                unit = a.unit
-            };
+                value /= 1000;
+                unit++;
+            }
+            return new SuperNumber() { value = (int)value, unit = unit };
         }
 
         /// <summary>
