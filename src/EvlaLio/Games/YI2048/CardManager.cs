@@ -217,7 +217,6 @@ namespace EvlaLio.Games.YI2048
                 {
                     isPig = false;
                     countPig = 0;
-                    PigThreeCard.mergedValues.Clear();
                     //清除野猪猡
                     foreach (MergableCard[] cardArray in manager2048.CardArray)
                     {
@@ -230,6 +229,7 @@ namespace EvlaLio.Games.YI2048
                         }
                     }
                     ShowComment_SSRFailure();
+                    PigThreeCard.mergedValues.Clear();
                 }
             }
             // The crow event follows the same pattern as the boss event, but it is capped by the
@@ -409,9 +409,8 @@ namespace EvlaLio.Games.YI2048
             }
 
             Dictionary<string, string> pair = new Dictionary<string, string>();
-            // With countCrow = 1 this shows 3 remaining. The 3 is fixed here, while maxCrowCount
-            // comes from the level system.
-            pair.Update<string, string>("[剩余次数]", (3 - countCrow + 1).ToString());
+            // With countCrow = 1 this shows maxCrowCount remaining, the level system's cap.
+            pair.Update<string, string>("[剩余次数]", (maxCrowCount - countCrow + 1).ToString());
             Sprite icon = commentManager.sprite_crow;
             commentManager.ShowComment(commentData, pair, icon);
         }

@@ -274,6 +274,7 @@ namespace EvlaLio.Games.YI2048
                 {
                     Debug.Log("获取网络时间成功");
                     now = EITime.networkTime;
+                    localTimer = 0;
                     // The assignment is intended: the result is stored and tested in one step.
                     if (this.canGetFreeCount = this.CheckCanGetFreeCount(this.data.lastRewardTime, this.now))
                     {

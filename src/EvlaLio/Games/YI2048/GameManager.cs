@@ -244,6 +244,7 @@ namespace EvlaLio.Games.YI2048
             if (instance && instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
             instance = this;
         }
@@ -1263,7 +1264,7 @@ namespace EvlaLio.Games.YI2048
             #region 2.生成数字棋盘
             gameController.RemapByConvertedCardArray(convertedCardArray);
             gameController.Act_ContinueGame();
-            gameData.unLockValue = maxValue;
+            gameData.unLockValue = Math.Max(gameData.unLockValue, maxValue);
             #endregion
 
             #region 3.初始化其他系统
@@ -1409,9 +1410,9 @@ namespace EvlaLio.Games.YI2048
         {
             satisfaction = 100;
             var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
-            SaveGameData();
             ShowComment_holiday(animal);
             MoveToNextDay();
+            SaveGameData();
         }
         public void Act_Bankruptcy()
         {
@@ -1436,8 +1437,8 @@ namespace EvlaLio.Games.YI2048
             var animal = cardManager.customCardDatas.GetCiycleItem(gameController.GetMaxCardValue() - 1);
             ShowComment_rebuild(animal);
             gameController.Act_Bankruptcy();
-            SaveGameData();
             MoveToNextDay();
+            SaveGameData();
         }
         public void Act_WeedOut()
         {
@@ -1450,9 +1451,9 @@ namespace EvlaLio.Games.YI2048
             // or 1.
             var animal = cardManager.customCardDatas.GetCiycleItem(level- 1 + UnityEngine.Random.Range(0, 2));
             gameController.ClearValueCard(level + 1, gameController.moveDuration, null);
-            SaveGameData();
             ShowComment_lowout(animal);
             MoveToNextDay();
+            SaveGameData();
         }
         public void Act_Cut(MergableCard cutCard)
         {
@@ -1477,8 +1478,8 @@ namespace EvlaLio.Games.YI2048
                 }
             }
             Debug.Log("开除了指定员工");
-            SaveGameData();
             MoveToNextDay();
+            SaveGameData();
         }
         public void Act_Undo()
         {
@@ -1491,15 +1492,15 @@ namespace EvlaLio.Games.YI2048
             // after restoring it.
             satisfaction -= consume_undo;
             gameController.Act_Undo();
-            SaveGameData();
             int value = gameController.GetRandomNumberCard().mValue;
             var animal = cardManager.customCardDatas.GetCiycleItem(value - 1);
             ShowComment_undo(animal);
             MoveToNextDay();
+            SaveGameData();
         }
 
         /// <summary>
-        /// This doubles one random card immediately, saves, and advances the day. It then waits one
+        /// This doubles one random card immediately, advances the day, and saves. It then waits one
         /// move duration before playing the appear animation, so the merge animation finishes
         /// first.
         /// </summary>
@@ -1517,8 +1518,8 @@ namespace EvlaLio.Games.YI2048
             cell.DoubleValue();
             cell.showBoard.PlayMergeAnimation();
 
-            SaveGameData();
             MoveToNextDay();
+            SaveGameData();
             ShowComment_cardup(cell.mValue);
 
             await new WaitForSeconds(gameController.moveDuration);

@@ -120,10 +120,14 @@ namespace EvlaLio.Games.YI2048
         }
         public void MoveGridToIndexCard(int index)
         {
-            // Negative indexes clamp to the first cell; there is no upper limit on the index.
+            // Indexes clamp to the first and the last cell.
             if (index < 0)
             {
                 index = 0;
+            }
+            if (index > handBookCells.Count - 1)
+            {
+                index = handBookCells.Count - 1;
             }
             // The grid moves left by index times cellSpace, e.g. index 3 goes to x = -804.
             DOTween.To(() => cellGrid.anchoredPosition.x, (float x) =>

@@ -80,6 +80,9 @@ namespace EvlaLio.Games.YI2048
 
         private void Start()
         {
+            // Picked before the dropdowns are set up, so they show the randomised province and
+            // city.
+            GetRandomLocation();
             // Dropdown setup is skipped entirely when no province dropdown is assigned;
             // SetupDropDownWithCurrentLocation needs drop_province and drop_city.
             if (drop_province)
@@ -89,9 +92,6 @@ namespace EvlaLio.Games.YI2048
             }
             if (string.IsNullOrEmpty(text_companyName.text))
                 GetRandomName();
-            // Runs after the dropdowns are set up, so the randomised province and city are not
-            // copied into the dropdown selection here.
-            GetRandomLocation();
         }
 
 
