@@ -148,13 +148,13 @@ namespace Game.Tests
         {
             using var play = Play.Started();
             var audio = AudioManager.instance;
-            for (int i = 0; i < 16; i++) audio.PlayMidiMusic_ByNote(); // the lead's 16 notes
+            for (int i = 0; i < 16; i++) audio.PlayMidiMusic_ByNote(); // the lead's 16 notes, the last ends the tune
             play.Do("wait 1");
             Played.Played.Clear();
-            audio.PlayMidiMusic_ByNote();
+            audio.PlayMidiMusic_ByNote(); // no silent step between
             audio.PlayMidiMusic_ByNote();
             play.Do("wait 1");
-            Assert.Equal("Bass49 Lead61", Notes());
+            Assert.Equal("Lead61 Lead63", Notes());
         }
 
         [Fact] // G23

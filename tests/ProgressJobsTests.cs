@@ -67,6 +67,7 @@ namespace Game.Tests
             Assert.All(m.gameController.GetAllNumberCards(), c => Assert.True(c.mValue > 2));
             Assert.Equal(m.gameController.GetAllNumberCards().Sum(c => c.number).ToString(), m.text_marketValue.text);
             Assert.Equal("天使轮", m.text_trunName.text);
+            Assert.Equal("Z轮", m.GetTurnNameByTurnIndex(m.turnNamesArray.Length + 25)); // past the names, letters: the 26th is Z
             Assert.Equal((1, 2), (m.starGrid.starCount, m.starGrid.maxStarCount));
             Assert.True(m.starGrid.stars[0].high.activeSelf && m.starGrid.stars[1].gray.activeSelf);
             Assert.Equal(2, m.handBookPanel.handBookCells[0].cardValue);

@@ -90,18 +90,24 @@ namespace Game.Tests
         {
             using var play = new Play(seed: 1, scene: "factory");
             var store = play.Session.Root.GetComponentInChildren<Store>();
+            var belt = play.Session.Root.GetComponentInChildren<BandCarrier>();
+            var arm = play.Session.Root.GetComponentInChildren<FactoryRobotArm>(); // its target, the store, has no input slot
+            var bare = new GameObject("bare belt").AddComponent<BandCarrier>(); // no carried item set: a copy of the prefab
             var stored = new HashSet<FactoryItemData>();
             string printed = "";
             for (int i = 0; i < 32; i++)
             {
                 printed += play.Do("wait 0.5");
                 if (store.output.itemDatas) stored.Add(store.output.itemDatas);
+                if (belt.output.itemDatas) Assert.False(arm.canCarry);
             }
             // Each item is a fresh copy of the ore; the store takes a new one every few seconds.
             Assert.True(stored.Count >= 4, "items stored: " + stored.Count);
             Assert.All(stored, d => Assert.Equal("矿石", d.itemName));
             Assert.Contains("Belt: carrying 矿石", printed);
             Assert.Contains("Store: store 矿石", printed);
+            Assert.Same(bare.transform, bare.carringItemLot.transform.parent);
+            Assert.True(FactoryManager.instance.item_pre.gameObject.activeSelf);
         }
 
         [Fact]
@@ -130,6 +136,12 @@ namespace Game.Tests
             Assert.Equal(json, File.ReadAllText(outFile).TrimEnd('\r', '\n'));
 
             Assert.Null(ExcelReader.ReadExcelToJson(Path.Combine(world.Dir, "missing.xlsx")));
+            var log = new List<string>();
+            Application.LogCallback keep = (s, _, _) => log.Add(s);
+            Application.logMessageReceived += keep;
+            Assert.Null(ExcelReader.ReadExcelToStringArray(Path.Combine(world.Dir, "missing.xlsx")));
+            Application.logMessageReceived -= keep;
+            Assert.Contains(log, l => l.Contains("missing.xlsx")); // the cause is logged
         }
 
         [Fact]
@@ -157,6 +169,11 @@ namespace Game.Tests
             var note = Assert.Single(Assert.Single(small.midiFileTracks).notes);
             Assert.Equal((60, 0f, 2f), (note.note, note.start, note.end));
             Assert.Equal(64f / 127f, note.velocity, 3);
+
+            // A held note under a shorter later one: the notes come in start order, as step and time play read them.
+            var held = MidiStaticFunction.ReadMidiFile(new MemoryStream(new byte[] { 0x4D, 0x54, 0x68, 0x64, 0, 0, 0, 6, 0, 0, 0, 1, 0, 96,
+                0x4D, 0x54, 0x72, 0x6B, 0, 0, 0, 17, 0, 0x90, 48, 64, 48, 60, 64, 48, 60, 0, 96, 48, 0, 0, 0xFF, 0x2F, 0 }));
+            Assert.Equal(new[] { 48, 60 }, Assert.Single(held.midiFileTracks).notes.Select(n => n.note));
         }
 
         [Fact]

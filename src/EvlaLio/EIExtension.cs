@@ -77,8 +77,9 @@ namespace EvlaLio
                 {
                     gameObjects.Add(item.gameObject);
                 }
-                // If nothing could be picked, the call before GetComponent returns null.
-                return PickOneObjectInlistAt(gameObjects, index, ActiveTarget, AutoCircle).GetComponent<T>();
+                // If nothing could be picked, the call before GetComponent returns null, and so does
+                // this one.
+                return PickOneObjectInlistAt(gameObjects, index, ActiveTarget, AutoCircle)?.GetComponent<T>();
             }
         }
 
@@ -101,9 +102,9 @@ namespace EvlaLio
                 }
                 else
                 {
-                    // Wraps only one length either way. With Count 3, index -1 becomes 2 and index
-                    // 7 becomes 1.
-                    index = (index + TargetList.Count) % TargetList.Count;
+                    // Wraps any length either way. With Count 3, index -4 becomes 2 and index 7
+                    // becomes 1.
+                    index = (index % TargetList.Count + TargetList.Count) % TargetList.Count;
                 }
             }
             // Falls back to item 0 if the slot at index is a destroyed or null object.
@@ -146,8 +147,8 @@ namespace EvlaLio
                 }
                 else
                 {
-                    // Count 4, index -2 gives (-2 + 4) % 4 = 2.
-                    index = (index + TargetList.Count) % TargetList.Count; ;
+                    // Count 4, index -6 gives (-6 % 4 + 4) % 4 = 2.
+                    index = (index % TargetList.Count + TargetList.Count) % TargetList.Count; ;
                 }
             }
             // Item 0 is the fallback when the entry at index is null.
@@ -233,15 +234,15 @@ namespace EvlaLio
             {
                 return;
             }
+            // Null entries (items without an IPickable) are skipped, as in PickOneObjectInlistAt.
             foreach (var IPickable in TargetList)
             {
-                IPickable.SetActive(ActiveTarget);
+                IPickable?.SetActive(ActiveTarget);
             }
         }
 
         /// <summary>
-        /// Relies on "as" over List&lt;T&gt;. Because List&lt;T&gt; is not covariant, the result is
-        /// non-null only when T is IPickable itself. A null or empty list gives null.
+        /// A new list of the same items as IPickable. A null or empty list gives null.
         /// </summary>
         public static List<IPickable> ToIPickables<T>(this List<T> TargetList) where T : IPickable
         {
@@ -249,7 +250,7 @@ namespace EvlaLio
             {
                 return null;
             }
-            return (object)TargetList as List<IPickable>;
+            return TargetList.ConvertAll(item => (IPickable)item);
         }
 
 
@@ -1328,7 +1329,9 @@ namespace EvlaLio
         {
             // Null units fall back to the shared K/M/G/... table.
             units ??= bitUnit;
-            string s = value.ToString();
+            // The sign is kept apart, so only digits are counted and split.
+            string sign = value < 0 ? "-" : "";
+            string s = Math.Abs((long)value).ToString();
             int _length = s.Length;
             int index = (_length - 1) / 3;
             valueUnit += index;
@@ -1337,11 +1340,11 @@ namespace EvlaLio
 
             if (index == 0)
             {
-                return $"{s}{suit}";
+                return $"{sign}{s}{suit}";
             }
             else
             {
-                return $"{s.Insert(s.Length - index * 3, ".").Substring(0, substr_Length + 1)}{suit}";
+                return $"{sign}{s.Insert(s.Length - index * 3, ".").Substring(0, substr_Length + 1)}{suit}";
             }
         }
 
@@ -1399,9 +1402,9 @@ namespace EvlaLio
             while (num > 0)
             {
                 int x = num % ALPHABET_CNT;
-                num = num / ALPHABET_CNT;
-                // A remainder of 0 is written as the last letter. The digits come out lowest first
-                // and are reversed below.
+                num = (num - 1) / ALPHABET_CNT;
+                // A remainder of 0 is written as the last letter, whose 26 the quotient above does
+                // not count again. The digits come out lowest first and are reversed below.
                 if (x == 0)
                     rev += (char)(ALPHABET_HEAD_CHAR + ALPHABET_CNT - 1);
                 else

@@ -14,7 +14,7 @@ namespace Excel
             new Reader(ExcelDataReader.ExcelReaderFactory.CreateOpenXmlReader(stream));
     }
 
-    public interface IExcelDataReader
+    public interface IExcelDataReader : IDisposable
     {
         DataSet AsDataSet();
     }
@@ -23,6 +23,7 @@ namespace Excel
     {
         readonly ExcelDataReader.IExcelDataReader inner;
         public Reader(ExcelDataReader.IExcelDataReader inner) { this.inner = inner; }
+        public void Dispose() => inner.Dispose();
 
         // One table per sheet (named as the sheet), columns Column0..N, every row as read.
         public DataSet AsDataSet()

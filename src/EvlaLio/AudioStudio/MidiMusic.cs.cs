@@ -164,9 +164,9 @@ namespace EvlaLio.AudioStudio
                             break;
                         }
                     }
-                    // The count accumulates across windows. This call ends the pass only if the
-                    // first window checked leaves no notes; otherwise a later call ends it.
-                    noOutputNoteCount += notes.Count - trackNoteIndexs[i];
+                    // The notes still ahead after this window. The pass ends in the call that
+                    // plays its last note.
+                    noOutputNoteCount = notes.Count - trackNoteIndexs[i];
                     if (noOutputNoteCount <= 0)
                     {
                         OnSetpPlayEnd();
@@ -230,7 +230,7 @@ namespace EvlaLio.AudioStudio
             List<Note> notesToDebug = new List<Note>();
             for (int iStart = this.noteStartIndex; iStart < 99999; iStart++)
             {
-                // Reset for every window here, unlike the single-track path.
+                // Reset for every window, as in the single-track path.
                 int noOutputNoteCount = 0;
                 for (int i = 0; i < this.midiFileTracks.Count; i++)
                 {

@@ -20,8 +20,9 @@ namespace EvlaLio.AudioStudio
         }
         public static MidiFileData LoadMidiFileData(string filePath)
         {
-            // Opening the file throws if the path cannot be read.
-            return MidiStaticFunction.ReadMidiFile(new FileStream(filePath, FileMode.Open, FileAccess.Read));
+            // Opening the file throws if the path cannot be read. The file is closed once read.
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                return MidiStaticFunction.ReadMidiFile(stream);
         }
 
         public static MidiFileData ReadMidiFile(Stream midiStream)
@@ -72,8 +73,8 @@ namespace EvlaLio.AudioStudio
                             note.start = dictionary[(int)b2];
                             note.end = num;
                             note.velocity = dictionary2[(int)b2];
-                            // Notes are appended when they end, so the list is ordered by end
-                            // time.
+                            // Notes are appended when they end; the list is put in start order
+                            // after the last event, as MidiMusic reads it.
                             midiFileTrack.notes.Add(note);
                             dictionary.Remove((int)b2);
                             dictionary2.Remove((int)b2);
@@ -89,6 +90,7 @@ namespace EvlaLio.AudioStudio
                     }
                 }
             }
+            midiFileTrack.notes.Sort((x, y) => x.start.CompareTo(y.start));
         }
     }
 }

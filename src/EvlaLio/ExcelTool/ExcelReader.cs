@@ -22,12 +22,12 @@ namespace EvlaLio.ExcelTool {
             try {
                 using (FileStream mStream = File.Open(excelFile, FileMode.Open, FileAccess.Read)) { //对要操作的Excel进行开辟内存，开辟时候需要是FileMode为Open，FileAccess为Read形式的打开
                     // The OpenXml reader handles only .xlsx files.
-                    IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
+                    using IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
                     DataSet mResultSet = mExcelReader.AsDataSet();//将mExcelReader转化为数据集以供读取表中内容
                     return mResultSet;
                 }
             } catch (Exception e) {
-                Debug.Log("文件可能被占用");
+                Debug.LogException(e);
                 return null;
             }
 
@@ -40,12 +40,12 @@ namespace EvlaLio.ExcelTool {
         public static string ReadExcelToJson(string excelFile) {
             try {
                 using (FileStream mStream = File.Open(excelFile, FileMode.Open, FileAccess.Read)) { //对要操作的Excel进行开辟内存，开辟时候需要是FileMode为Open，FileAccess为Read形式的打开
-                    IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
+                    using IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
                     DataSet mResultSet = mExcelReader.AsDataSet();//将mExcelReader转化为数据集以供读取表中内容
                     return ConvertToJson(mResultSet);
                 }
             } catch (Exception e) {
-                Debug.Log("文件可能被占用");
+                Debug.LogException(e);
                 return null;
             }
 
@@ -117,7 +117,7 @@ namespace EvlaLio.ExcelTool {
             try {
                 DataSet mResultSet;
                 using (FileStream mStream = File.Open(excelFile, FileMode.Open, FileAccess.Read)) { //对要操作的Excel进行开辟内存，开辟时候需要是FileMode为Open，FileAccess为Read形式的打开
-                    IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
+                    using IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
                     mResultSet = mExcelReader.AsDataSet();//将mExcelReader转化为数据集以供读取表中内容
                 }
                 DataTable table = mResultSet.Tables[sheet];//将第一个Sheet表存储到table当中
@@ -137,6 +137,7 @@ namespace EvlaLio.ExcelTool {
                 return dataList.ToArray();
 
             } catch (Exception e) {
+                Debug.LogException(e);
                 return null;
             }
 

@@ -32,9 +32,9 @@ namespace EvlaLio.FactorySystem
         public bool canCarry => GetCanCarry();
         private void Start()
         {
-            // Falls back to the shared prefab, which needs FactoryManager.Awake to have set
-            // instance.
-            if (!carringItemLot) carringItemLot = FactoryManager.instance.item_pre;
+            // Falls back to a copy of the shared prefab on this belt, which needs
+            // FactoryManager.Awake to have set instance.
+            if (!carringItemLot) carringItemLot = Instantiate(FactoryManager.instance.item_pre, transform);
             carringItemLot.gameObject.SetActive(false);
         }
 
@@ -70,6 +70,7 @@ namespace EvlaLio.FactorySystem
             return InputNodeInterface != null &&
                 InputNodeInterface.output != null &&
                 InputNodeInterface.output.itemDatas != null &&
+                _carring.itemDatas == null &&
                 output.itemDatas == null;
         }
     }

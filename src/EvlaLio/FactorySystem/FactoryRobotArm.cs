@@ -33,9 +33,10 @@ namespace EvlaLio.FactorySystem
 
         public bool GetCanCarry()
         {
+            // The target needs a first input slot, and that slot must be empty.
             if (inputNode != null &&
                 inputNode.output.itemDatas != null)
-                return outPutNode?.inputs[0] != null;
+                return outPutNode?.inputs?[0] != null && outPutNode.inputs[0].itemDatas == null;
             return false;
         }
     }
