@@ -1,6 +1,7 @@
 using System.Linq;
 using EvlaLio.Games.YI2048;
 using EvlaLio.Plugins;
+using EvlaLio.Plugins.UIEngine;
 using EvlaLio.SubGames.Sub2048;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -51,11 +52,18 @@ namespace Game.Tests
             using (var play = Play.Started(dir: dir))
             {
                 play.Do("click btn_setting");
+                var mark = new GameObject("sound_on_mark").AddComponent<ToggleActiveSwitcher>(); // a switcher on the toggle
+                Obj("toggle_sound").GetComponent<SettingToggle>().toggleSwitcher = mark.gameObject.AddComponent<ToggleSwitcherHandler>();
+                mark.GetComponent<ToggleSwitcherHandler>().switchers.Add(mark);
                 play.Do("click toggle_sound");
                 Assert.Equal(0f, AudioListener.volume);
                 Assert.True((bool)JObject.Parse(PlayerPrefs.GetString("Key_Settings"))["Is_Mute"]);
+                Assert.False(mark.gameObject.activeSelf);
                 play.Do("click toggle_sound");
                 Assert.Equal(1f, AudioListener.volume);
+                Assert.True(mark.gameObject.activeSelf);
+                mark.SetValueInstance(false);
+                Assert.False(mark.gameObject.activeSelf);
 
                 play.Do("tap slider_music"); // the middle of the bar
                 Assert.Equal(0.5f, AudioListener.volume, 3);
@@ -228,6 +236,8 @@ namespace Game.Tests
                 using var play = Play.Started();
                 Assert.Equal(Obj("comment_reporter").GetComponent<Image>().sprite, Obj("comment_reporter_shadow").GetComponent<Image>().sprite);
                 CommonManager.instance.isGMBuild = false; // GM-only objects hide on their first start
+                new GameObject("CommonManager (2)").AddComponent<CommonManager>(); // a second, as a reloaded scene brings: it goes
+                Assert.False(CommonManager.instance.isGMBuild); // and the first stays the instance
                 Application.version = "2.3";
                 var shown = play.Do("click btn_setting");
                 Assert.Contains("text_version: version:2.3", shown);

@@ -339,6 +339,22 @@ namespace Game.Tests
             Assert.Equal(100, m.satisfaction);
             Assert.Equal(day + 1, m.operationCount);
             Assert.Contains("\"freeCount\":0", PlayerPrefs.GetString(JSZPanel.key));
+
+            // The server's time reads as the clock's where the local offset is not 1970's (+07:30 then, +08:00 now).
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                Environment.SetEnvironmentVariable("TZ", "Asia/Singapore");
+                TimeZoneInfo.ClearCachedData();
+                jsz.GetTime();
+                ServerAnswered(play);
+                Assert.InRange(jsz.now, DateTime.Now.AddMinutes(-1), DateTime.Now);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         // A claim made before the last reset at 05:00 allows a new one; a ticket pays a rebuild too.

@@ -80,6 +80,7 @@ namespace Game.Tests
             Assert.False(capital.ActCount(0.5f));
             Assert.Equal(0.25f, capital.timerValue_fill, 3);
             Assert.True(capital.ActCount(1.5f));
+            Assert.False(capital.ActCount(0.5f)); // finished: no second finish
             Assert.Equal(2f, capital.timerValue);
             Assert.Equal(0f, capital.timerValue_fill_revert);
         }

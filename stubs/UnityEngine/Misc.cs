@@ -32,8 +32,10 @@ namespace UnityEngine
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
     }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
+        public TouchPhase phase;
     }
 
     // Input for one frame: the host sets it before Player.Frame(); it is cleared after that frame (mousePosition stays).
@@ -47,6 +49,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => b >= 0 && b < 3 && mDown[b];
         public static bool GetMouseButtonUp(int b) => b >= 0 && b < 3 && mUp[b];
         public static int touchCount => touchArr.Length;
+        public static Touch GetTouch(int index) => touchArr[index];
 
         // ---- host API ----
         public static void PressKey(KeyCode k) { down.Add(k); }

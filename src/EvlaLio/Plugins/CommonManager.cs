@@ -43,11 +43,11 @@ namespace EvlaLio.Plugins
 
         public void SingletonInit()
         {
-            // A later duplicate destroys its own object, but the assignment below still runs, so
-            // the duplicate replaces the existing instance.
+            // A later duplicate destroys its own object and leaves the existing instance in place.
             if (_instance && _instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
 
             _instance = this;
@@ -59,6 +59,11 @@ namespace EvlaLio.Plugins
         private void Awake()
         {
             SingletonInit();
+            // A duplicate stops here: the game events are the instance's to fire.
+            if (_instance != this)
+            {
+                return;
+            }
             //游戏Awake的时候触发对应的事件
             triggers = EIExtension.FindObjectsInSceneOfTypeAll<QuickEventTrigger>(this).ToArray();
             foreach (var trigger in triggers)

@@ -109,11 +109,15 @@ namespace EvlaLio.Plugins
             this.isTimerRuning = false;
         }
         /// <summary>
-        /// Counts whether or not the timer is running. Every call past the limit returns true and
-        /// invokes evt_onTimerFinished again.
+        /// Counts only while the timer is running: the call that reaches the limit returns true and
+        /// invokes evt_onTimerFinished once; later calls return false until ActRestartCount.
         /// </summary>
         public bool ActCount(float deltaTime,float multiply = 1.0f)
         {
+            if (!this.isTimerRuning)
+            {
+                return false;
+            }
             if (this.useCountDown)
             {
                 // multiply scales speed. 2 makes a 1-second countdown finish in half a second.

@@ -45,13 +45,22 @@ namespace EvlaLio.Plugins
                 await request.SendWebRequest();
                 if (string.IsNullOrEmpty(request.error))
                 {
-                    dynamic json = request.downloadHandler.text.DeserializeObject<object>();
-                    // Expects the JSON response to contain data.TIMESTAMP.time_long in Unix
-                    // milliseconds; a different shape throws inside the async method.
-                    string timme = json["data"]["TIMESTAMP"]["time_long"];
-                    // Shifts the epoch into local time before adding the milliseconds, so
-                    // networkTime is directly comparable with DateTime.Now.
-                    networkTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(Convert.ToDouble(timme));
+                    try
+                    {
+                        dynamic json = request.downloadHandler.text.DeserializeObject<object>();
+                        // Expects the JSON response to contain data.TIMESTAMP.time_long in Unix
+                        // milliseconds; another shape or value counts as a failed fetch.
+                        string timme = json["data"]["TIMESTAMP"]["time_long"];
+                        // Adds the milliseconds to the UTC epoch, then converts with the local
+                        // offset of that moment, so networkTime is directly comparable with
+                        // DateTime.Now.
+                        networkTime = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(Convert.ToDouble(timme)).ToLocalTime();
+                    }
+                    catch (Exception)
+                    {
+                        callBack?.Invoke(false);
+                        return;
+                    }
 
                     callBack?.Invoke(true);
                 }

@@ -50,9 +50,9 @@ namespace EvlaLio.Plugins
 
 		private void Update()
 		{
-			// For touch this fires every frame a finger is down; for the mouse, only on the frame
-			// the button is released.
-			if (Input.touchCount > 0 || Input.GetMouseButtonUp(0))
+			// Fires once per tap: on the frame the first finger lifts, or the mouse button is
+			// released.
+			if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0))
 			{
 				this.TriggerEvents(TriggerType.OnClickAnyWhere);
 			}

@@ -75,7 +75,8 @@ namespace EvlaLio.Plugins.AD
             return new ADCheckResult
             {
                 isLoading = jsonObject.Value<bool>("isLoading"),
-                isReady = jsonObject.Value<bool>("isReady")
+                isReady = jsonObject.Value<bool>("isReady"),
+                AdInfo = jsonObject.Value<string>("AdInfo")
             };
         }
 

@@ -117,6 +117,7 @@ namespace EvlaLio.Plugins.AD
                 {
                     LoadAD(request);
                 }
+                callback?.Invoke(PlayADResultType.failure);
                 return;
             }
 
@@ -248,8 +249,7 @@ namespace EvlaLio.Plugins.AD
                 if (playAdCallbacks.ContainsKey(key))
                 {
                     playAdCallbacks[key].Invoke(resultType);
-                    // Removal after invoke means a click followed by a close only reports the
-                    // click.
+                    // Removal after invoke means only the first result of a play is reported.
                     playAdCallbacks.Remove(key);
                 }
             }
@@ -321,9 +321,7 @@ namespace EvlaLio.Plugins.AD
             public void onRewardedVideoAdPlayClicked(string placementId, ATCallbackInfo callbackInfo)
             {
 
-                // A click resolves the play as clicked, so a later rewarded close finds no
-                // callback.
-                InvokePlayADCallback(placementId, PlayADResultType.clicked);
+                // A click leaves the play open: its close reports the result.
                 Debug.Log("cb广告被点击");
 
             }
@@ -336,11 +334,15 @@ namespace EvlaLio.Plugins.AD
              **/
             public void onRewardedVideoAdPlayClosed(string placementId, bool isReward, ATCallbackInfo callbackInfo)
             {
-                // A close without reward invokes nothing, so the callback, the volume restore and
-                // the reload never run for it.
+                // A close without reward reports failure, so the volume restore and the reload run
+                // for it too.
                 if (isReward)
                 {
                     InvokePlayADCallback(placementId, PlayADResultType.successed);
+                }
+                else
+                {
+                    InvokePlayADCallback(placementId, PlayADResultType.failure);
                 }
 
                 Debug.Log("广告关闭:isReward:" + isReward);

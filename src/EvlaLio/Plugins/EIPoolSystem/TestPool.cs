@@ -12,8 +12,8 @@ namespace EvlaLio.Plugins.EIPoolSystem
 
         public void DespawnLast()
         {
-            // Throws if no pool exists yet for prefab, that is, before the first Spwan.
-            var list = EIPool.GetPrefabPool(prefab).spawnedList;
+            // Before the first Spwan there is no pool for prefab, and nothing to release.
+            var list = EIPool.GetPrefabPool(prefab)?.spawnedList;
             if( list!=null && list.Count > 0 )
             {
                 // Releases index 0, the oldest spawned object, whatever the method name says.

@@ -19,9 +19,10 @@ namespace EvlaLio.Plugins.Pool
             //检查实例是否存在
             if (instance && instance != this)
             {
-                // Only the duplicate's object is destroyed; the static map is shared, so pools
-                // survive whichever instance wins.
+                // Only the duplicate's object is destroyed and the first instance stays; the
+                // static map is shared, so pools survive either way.
                 Destroy(gameObject);
+                return;
             }
             instance = this;
         }

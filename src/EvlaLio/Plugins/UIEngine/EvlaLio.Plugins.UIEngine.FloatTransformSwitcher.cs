@@ -19,9 +19,12 @@ namespace EvlaLio.Plugins.UIEngine
             }
             _value = value;
             // Linear interpolation; value 0.25 gives a point a quarter of the way from pos_0 to
-            // pos_1. Rotation and scale use the same factor.
+            // pos_1. Rotation (each angle the short way round) and scale use the same factor.
             mover.transform.position = pos_0.position + value * (pos_1.position - pos_0.position);
-            mover.transform.eulerAngles = pos_0.eulerAngles + value * (pos_1.eulerAngles - pos_0.eulerAngles);
+            mover.transform.eulerAngles = pos_0.eulerAngles + value * new Vector3(
+                Mathf.DeltaAngle(pos_0.eulerAngles.x, pos_1.eulerAngles.x),
+                Mathf.DeltaAngle(pos_0.eulerAngles.y, pos_1.eulerAngles.y),
+                Mathf.DeltaAngle(pos_0.eulerAngles.z, pos_1.eulerAngles.z));
             mover.transform.localScale = pos_0.localScale + value * (pos_1.localScale - pos_0.localScale);
         }
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace EvlaLio.Plugins.UIEngine
 {
     /// <summary>
-    /// Shows or hides target; only the instant path acts.
+    /// Shows or hides target; the animated path switches at once too.
     /// </summary>
     public class ToggleActiveSwitcher : ToggleSwitcher
     {
@@ -32,11 +32,11 @@ namespace EvlaLio.Plugins.UIEngine
         #endregion
 
         /// <summary>
-        /// The animated path does nothing here.
+        /// There is nothing to animate, so the animated path takes the instant one.
         /// </summary>
         protected override void DOSwitch(bool value)
         {
-
+            DOSwitchInstacne(value);
         }
 
         protected override void DOSwitchInstacne(bool value)

@@ -34,12 +34,13 @@ namespace EvlaLio.Plugins.UIEngine
         #endregion
         #region API
         /// <summary>
-        /// Stores the value and raises the Instance events only; DOSwitchInstacne is not called
-        /// here.
+        /// Stores the value, switches at once through DOSwitchInstacne and raises the Instance
+        /// events.
         /// </summary>
         public virtual void SetValueInstance(bool value)
         {
             _value = value;
+            DOSwitchInstacne(_value);
             evt_OnValueChanged_Instance.Invoke(_value);
             if (_value)
             {
