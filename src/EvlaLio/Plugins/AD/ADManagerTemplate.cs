@@ -40,7 +40,7 @@ namespace EvlaLio.Plugins.AD
             var request = new ADRequest
             {
                 adType = ADType.Reward,
-                channel = 0
+                channel = ADChannelType.Any
             };
 
             var callback = new UnityAction<PlayADResultType>((x) =>

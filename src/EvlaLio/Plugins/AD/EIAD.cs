@@ -55,7 +55,7 @@ namespace EvlaLio.Plugins.AD
             ADRequest request = new ADRequest()
             {
                 adType = ADType.Reward,
-                channel = 0
+                channel = ADChannelType.Any
             };
 
             UnityAction<PlayADResultType> action = (x) =>
