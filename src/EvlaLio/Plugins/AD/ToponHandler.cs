@@ -253,7 +253,7 @@ namespace EvlaLio.Plugins.AD
                     playAdCallbacks.Remove(key);
                 }
             }
-            /** Called when RewardedVideo ad done loading. ATCallbackListenerust use the 'hasAdReady' api to check ad ready status before invoking the 'ATRewardedVideo.Instance.showAd' api to show ad.
+            /** Called when RewardedVideo ad done loading. Must use the 'hasAdReady' api to check ad ready status before invoking the 'ATRewardedVideo.Instance.showAd' api to show ad.
              * 广告加载成功回调，展示广告前请先调用‘hasAdReady’查询该placement的广告状态为ready方可调用‘ATRewardedVideo.Instance.showAd’方法展示广告。
             * @param placementId - id of the ad placement. 广告的位置标识
             * */
