@@ -71,8 +71,7 @@ namespace EvlaLio.Plugins.EIPoolSystem
             {
                 // A new clone gets a PoolObject pointing back here so it can despawn itself.
                 clone = Instantiate(prefab, parent);
-                PoolObject po = clone.AddComponent<PoolObject>();
-                po.pool = this;
+                clone.AddComponent<PoolObject>().pool = this;
             }
             else
             {
