@@ -52,8 +52,8 @@ namespace EvlaLio.Plugins.EIPoolSystem
         /// </summary>
         public static PrefabPool CreatPrefabPool(GameObject prefab)
         {
-            GameObject g = new GameObject("Pool - " + prefab.name);
-            PrefabPool pool = g.AddComponent<PrefabPool>();
+            GameObject go = new GameObject("Pool - " + prefab.name);
+            PrefabPool pool = go.AddComponent<PrefabPool>();
             pool.prefab = prefab;
             pool.Init();
             return pool;
@@ -102,9 +102,9 @@ namespace EvlaLio.Plugins.EIPoolSystem
         }
         public static T SpawnByPrefab<T>(T prefab,Transform parent = null) where T:MonoBehaviour
         {
-            GameObject obj = SpawnByPrefab(prefab.gameObject, parent);
+            GameObject clone = SpawnByPrefab(prefab.gameObject, parent);
             // Returns null when the spawned object has no T component.
-            return obj == null ?null:(obj.GetComponent<T>());
+            return clone == null ?null:(clone.GetComponent<T>());
 
         }
       

@@ -14,18 +14,18 @@ namespace EvlaLio.Plugins.Save
 
         public static bool Contants(string key)
         {
-            FileInfo f = new FileInfo(saveFolderPath + "/" + key + ".json");
-            Debug.Log(string.Format("路径:{0} 存在:{1}", f, f.Exists));
-            return f.Exists;
+            FileInfo file = new FileInfo(saveFolderPath + "/" + key + ".json");
+            Debug.Log(string.Format("路径:{0} 存在:{1}", file, file.Exists));
+            return file.Exists;
 
         }
 
         public static void Delete(string key)
         {
-            FileInfo f = new FileInfo(saveFolderPath + "/" + key + ".json");
-            if (f.Exists)
+            FileInfo file = new FileInfo(saveFolderPath + "/" + key + ".json");
+            if (file.Exists)
             {
-                f.Delete();
+                file.Delete();
             }
         }
         /// <summary>
