@@ -571,8 +571,8 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public void RefreshStar()
         {
-            GetStarCountMaxCountTurn(level, out int pLevel, out int pStarMaxCount, out int turnLevel);
-            starGrid.SetStarCount(pLevel, pStarMaxCount);
+            GetStarCountMaxCountTurn(level, out int starCount, out int starMaxCount, out int turnLevel);
+            starGrid.SetStarCount(starCount, starMaxCount);
 
             string_turnName = GetTurnNameByTurnIndex(turnLevel);
             if (text_trunName)
@@ -580,20 +580,20 @@ namespace EvlaLio.Games.YI2048
                 text_trunName.text = string_turnName;
             }
         }
-        public void GetStarCountMaxCountTurn(int level, out int pLevel, out int pStarMaxCount, out int turnLevel)
+        public void GetStarCountMaxCountTurn(int level, out int starCount, out int starMaxCount, out int turnLevel)
         {
-            pLevel = level;
-            pStarMaxCount = 1;
+            starCount = level;
+            starMaxCount = 1;
             turnLevel = 0;
             // The test uses a strict greater-than, so a row that is exactly filled stays as the
             // current row. Level 3, for example, gives 2 of 2 stars on turn 1 rather than 0 of 3
             // on turn 2.
-            while (pLevel> pStarMaxCount)
+            while (starCount> starMaxCount)
             {
-                pLevel -= pStarMaxCount;
+                starCount -= starMaxCount;
                 turnLevel++;
-                if (pStarMaxCount < 5)
-                    pStarMaxCount++;
+                if (starMaxCount < 5)
+                    starMaxCount++;
             }
         }
         private void RefreshCompanyName()
@@ -881,29 +881,29 @@ namespace EvlaLio.Games.YI2048
             // Range with int arguments excludes the upper bound. behaviourType is therefore 0 or 1
             // and selects the comment family by type2.
             int behaviourType = UnityEngine.Random.Range(0, 2);
-            List<CommentDataReceive> commentsTmp2 = new List<CommentDataReceive>();
+            List<CommentDataReceive> behaviourComments = new List<CommentDataReceive>();
 
             foreach (var item in commentsTmp)
             {
                 if(item.type2 == behaviourType)
                 {
-                    commentsTmp2.Add(item);
+                    behaviourComments.Add(item);
                 }
             }
 
             // The cut card is classed against the board's value range. With min 2 and max 64, the
             // sum is 66. A value of 22 or less is type 0, a value of 44 or more is type 1, and
             // anything in between is type 2.
-            int targetType1 = gameController.GetMinCardValue();
-            int targetType2 = gameController.GetMaxCardValue();
+            int minCardValue = gameController.GetMinCardValue();
+            int maxCardValue = gameController.GetMaxCardValue();
 
 
             int targetAnimalCardType = 0;
-            if (targetAnimalCard.mValue <= (targetType1 + targetType2) / 3)
+            if (targetAnimalCard.mValue <= (minCardValue + maxCardValue) / 3)
             {
                 targetAnimalCardType = 0;
             }
-            else if (targetAnimalCard.mValue >= (targetType1 + targetType2) * 2 / 3)
+            else if (targetAnimalCard.mValue >= (minCardValue + maxCardValue) * 2 / 3)
             {
                 targetAnimalCardType = 1;
             }
@@ -911,20 +911,20 @@ namespace EvlaLio.Games.YI2048
             {
                 targetAnimalCardType = 2;
             }
-            List<CommentDataReceive> commentsTmp3 = new List<CommentDataReceive>();
+            List<CommentDataReceive> matchedComments = new List<CommentDataReceive>();
             var targetAnimalCardData = new BigBossCardData();
 
             if (behaviourType == 0)
             {
-                foreach (var item2 in commentsTmp2)
+                foreach (var item2 in behaviourComments)
                 {
                     if (item2.type3 == targetAnimalCardType)
                     {
-                        commentsTmp3.Add(item2);
+                        matchedComments.Add(item2);
                     }
                 }
                 targetAnimalCardData = targetAnimalCard.cardData;
-                cd = commentsTmp3.GetRandomItem();
+                cd = matchedComments.GetRandomItem();
             }
             else
             {
@@ -936,58 +936,58 @@ namespace EvlaLio.Games.YI2048
 
                 if (reportType == 1)
                 {
-                    if(targetAnimalCard.mValue == targetType1)
+                    if(targetAnimalCard.mValue == minCardValue)
                     {
                         reportType = 0;
                     }
                     else
                     {
-                        List <NumberCard> tmpList = gameController.GetAllNumberCards();
-                        List<BigBossNumberCard> generateList = new List<BigBossNumberCard>();
-                        foreach (var item in tmpList)
+                        List <NumberCard> numberCards = gameController.GetAllNumberCards();
+                        List<BigBossNumberCard> candidates = new List<BigBossNumberCard>();
+                        foreach (var item in numberCards)
                         {
-                            var tmp = item as BigBossNumberCard;
-                            if(tmp.mValue < targetAnimalCard.mValue)
+                            var bossCard = item as BigBossNumberCard;
+                            if(bossCard.mValue < targetAnimalCard.mValue)
                             {
-                                generateList.Add(tmp);
+                                candidates.Add(bossCard);
                             }
                         }
-                        if(generateList.Count == 0)
+                        if(candidates.Count == 0)
                         {
                             reportType = 0;
                         }
                         else
                         {
-                            targetAnimalCardData = generateList.GetRandomItem().cardData;
+                            targetAnimalCardData = candidates.GetRandomItem().cardData;
                         }
 
                     }
                 }
                 else if(reportType == 2)
                 {
-                    if (targetAnimalCard.mValue == targetType2)
+                    if (targetAnimalCard.mValue == maxCardValue)
                     {
                         reportType = 0;
                     }
                     else
                     {
-                        List<NumberCard> tmpList = gameController.GetAllNumberCards();
-                        List<BigBossNumberCard> generateList = new List<BigBossNumberCard>();
-                        foreach (var item in tmpList)
+                        List<NumberCard> numberCards = gameController.GetAllNumberCards();
+                        List<BigBossNumberCard> candidates = new List<BigBossNumberCard>();
+                        foreach (var item in numberCards)
                         {
-                            var tmp = item as BigBossNumberCard;
-                            if (tmp.mValue > targetAnimalCard.mValue)
+                            var bossCard = item as BigBossNumberCard;
+                            if (bossCard.mValue > targetAnimalCard.mValue)
                             {
-                                generateList.Add(tmp);
+                                candidates.Add(bossCard);
                             }
                         }
-                        if (generateList.Count == 0)
+                        if (candidates.Count == 0)
                         {
                             reportType = 0;
                         }
                         else
                         {
-                            targetAnimalCardData = generateList.GetRandomItem().cardData;
+                            targetAnimalCardData = candidates.GetRandomItem().cardData;
                         }
 
                     }
@@ -996,15 +996,15 @@ namespace EvlaLio.Games.YI2048
                 {
                     targetAnimalCardData = (gameController.GetRandomNumberCard() as BigBossNumberCard).cardData;
                 }
-                commentsTmp3.Clear();
-                foreach (var item3 in commentsTmp2)
+                matchedComments.Clear();
+                foreach (var item3 in behaviourComments)
                 {
                     if (item3.type3 == reportType)
                     {
-                        commentsTmp3.Add(item3);
+                        matchedComments.Add(item3);
                     }
                 }
-                cd = commentsTmp3.GetRandomItem();
+                cd = matchedComments.GetRandomItem();
             }
 
             keywords.Update(GetTargetAnimalKeyWord(targetAnimalCard.cardData));
@@ -1471,10 +1471,10 @@ namespace EvlaLio.Games.YI2048
             gameController.RemoveCard(cutCard, gameController.moveDuration);
             if (cutCard is BigBossNumberCard)
             {
-                var t = cutCard as BigBossNumberCard;
-                if (t)
+                var bossCard = cutCard as BigBossNumberCard;
+                if (bossCard)
                 {
-                    ShowComment_cut(t);
+                    ShowComment_cut(bossCard);
                 }
             }
             Debug.Log("开除了指定员工");
@@ -1514,20 +1514,20 @@ namespace EvlaLio.Games.YI2048
             satisfaction -= consume_cardUp;
 
             Debug.Log("随机升级一名员工");
-            NumberCard cell = gameController.GetRandomNumberCard();
-            cell.DoubleValue();
-            cell.showBoard.PlayMergeAnimation();
+            NumberCard card = gameController.GetRandomNumberCard();
+            card.DoubleValue();
+            card.showBoard.PlayMergeAnimation();
 
             MoveToNextDay();
             SaveGameData();
-            ShowComment_cardup(cell.mValue);
+            ShowComment_cardup(card.mValue);
 
             await new WaitForSeconds(gameController.moveDuration);
             
             try
             {
-                cell.showBoard.PlayGenerateAnimation();
-                cell.Show();
+                card.showBoard.PlayGenerateAnimation();
+                card.Show();
             }
             catch (Exception)
             {
