@@ -10,8 +10,8 @@ namespace EvlaLio.Games.YI2048
         {
             if (TriggerCard is NumberCard)
             {
-                var cd = TriggerCard as NumberCard;
-                cd.DoubleValue();
+                var numberCard = TriggerCard as NumberCard;
+                numberCard.DoubleValue();
                 var manager = GameManager.instance.cardManager;
                 Debug.Log("牛牛卡合成");
                 // countCrow is read after this merge, so the finish comment shows only when the
@@ -27,7 +27,7 @@ namespace EvlaLio.Games.YI2048
                 {
                     try
                     {
-                        cd?.Show();
+                        numberCard?.Show();
                     }
                     catch (System.Exception)
                     {

@@ -85,12 +85,12 @@ namespace EvlaLio.Games.YI2048
 
                 // An unknown province index falls back to 11, so a saved index that is no longer
                 // in the list still resolves.
-                int a = province;
-                if (!LocationManager.province_dic.ContainsKey(a))
+                int provinceIndex = province;
+                if (!LocationManager.province_dic.ContainsKey(provinceIndex))
                 {
-                    a = 11;
+                    provinceIndex = 11;
                 }
-                return LocationManager.province_dic[a];
+                return LocationManager.province_dic[provinceIndex];
             }
         }
 
@@ -117,12 +117,12 @@ namespace EvlaLio.Games.YI2048
                     return null;
                 }
                 // An unknown city index falls back to 1 within the resolved province.
-                int a = city;
-                if (!pv.city_dic.ContainsKey(a))
+                int cityIndex = city;
+                if (!pv.city_dic.ContainsKey(cityIndex))
                 {
-                    a = 1;
+                    cityIndex = 1;
                 }
-                return pv.city_dic[a];
+                return pv.city_dic[cityIndex];
             }
         }
 
@@ -138,11 +138,10 @@ namespace EvlaLio.Games.YI2048
                 return "";
             }
 
-            string b = "有限公司";
+            string suffix = "有限公司";
             string string_location = pv.province_name + string_ct;
-            // The order is province name, city name, mName, then the fixed suffix b.
-            string text = string_location + mName + b;
-            return text;
+            // The order is province name, city name, mName, then the fixed suffix.
+            return string_location + mName + suffix;
         }
     }
 }

@@ -112,9 +112,9 @@ namespace EvlaLio.Games.YI2048
 			var curNeedExp = manager.levelUpSystem.currentRate.needExp.ToString();
 			// The retired card is picked with level minus two, one step behind the previous turn
 			// used below.
-			var visaData = EIExtension.GetCiycleItem(manager.cardManager.customCardDatas, lvl - 2);
-			text_Inverstor.text = $"你们公司前景不错!我决定投了!目前我给你们公司评级为<color=#C41B1B>{curRate}</color>,下一轮投资请完成<color=#C41B1B>{curNeedExp}</color>点业绩。<color=#C41B1B>{visaData.cardName}</color>已经不再适合现在的公司规模了，我已经帮你开除掉了!";
-			img_animal.sprite = visaData.icon;
+			var firedCardData = EIExtension.GetCiycleItem(manager.cardManager.customCardDatas, lvl - 2);
+			text_Inverstor.text = $"你们公司前景不错!我决定投了!目前我给你们公司评级为<color=#C41B1B>{curRate}</color>,下一轮投资请完成<color=#C41B1B>{curNeedExp}</color>点业绩。<color=#C41B1B>{firedCardData.cardName}</color>已经不再适合现在的公司规模了，我已经帮你开除掉了!";
+			img_animal.sprite = firedCardData.icon;
 
 			// 上一轮数据.
 			int lastTurnstarCount = 0;

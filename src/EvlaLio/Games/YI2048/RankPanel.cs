@@ -303,20 +303,20 @@ namespace EvlaLio.Games.YI2048
             {
                 player_inRank.value = manager.superMarketValue;
                 bool found = false;
-                int rw = 1;
+                int rank = 1;
                 for (int i = 0; i < competitorsCells.Count; i++)
                 {
                     var cell = competitorsCells[i];
                     if (!found && player_inRank.value.CompareTo(cell.value) > 0)
                     {
                         found = true;
-                        player_inRank.rank = rw;
+                        player_inRank.rank = rank;
                         player_inRank.transform.SetSiblingIndex(i);
                     }
 
                     // Competitors at or after the player's slot move down by one rank.
-                    cell.rank = (rw) + (found ? 1 : 0);
-                    rw++;
+                    cell.rank = (rank) + (found ? 1 : 0);
+                    rank++;
                 }
                 if (!found)
                 {

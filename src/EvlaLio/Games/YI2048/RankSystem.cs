@@ -172,17 +172,17 @@ namespace EvlaLio.Games.YI2048
             int index = 0;
             foreach (var lib in libs)
             {
-                var provinceRankX = Instantiate(rank_pre, grid);
-                provinceRankX.text_Title.text = lib.rankName + "市值排行榜";
-                provinceRankX.name = provinceRankX.text_Title.text;
-                provinceRankX.string_playerFirstName = lib.areas[0];
+                var libRank = Instantiate(rank_pre, grid);
+                libRank.text_Title.text = lib.rankName + "市值排行榜";
+                libRank.name = libRank.text_Title.text;
+                libRank.string_playerFirstName = lib.areas[0];
                 // Lib panel index maps to levelUpValue[index + 2]; levelUpValue needs at least
                 // libs.Count + 2 entries.
-                provinceRankX.maxValue = levelUpValue[index + 2] * 100;
-                provinceRankX.dic_NameLib = lib.areas;
-                provinceRankX.dic_NameLibWeights = lib.weights;
+                libRank.maxValue = levelUpValue[index + 2] * 100;
+                libRank.dic_NameLib = lib.areas;
+                libRank.dic_NameLibWeights = lib.weights;
                 index++;
-                ranks.Add(provinceRankX);
+                ranks.Add(libRank);
             }
             pageController.FindPagesInChildren();
             // Every page starts hidden and non-interactive; EnableRank makes a panel interactive
