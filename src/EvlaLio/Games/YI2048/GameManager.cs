@@ -1315,8 +1315,7 @@ namespace EvlaLio.Games.YI2048
             {
                 return;
             }
-            var dir = MoveDirection.Up;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Up);
         }
         public void Input_Down()
         {
@@ -1329,8 +1328,7 @@ namespace EvlaLio.Games.YI2048
             {
                 return;
             }
-            var dir = MoveDirection.Down;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Down);
         }
         public void Input_Left()
         {
@@ -1343,8 +1341,7 @@ namespace EvlaLio.Games.YI2048
             {
                 return;
             }
-            var dir = MoveDirection.Left;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Left);
         }
         public void Input_Right()
         {
@@ -1357,8 +1354,7 @@ namespace EvlaLio.Games.YI2048
             {
                 return;
             }
-            var dir = MoveDirection.Right;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Right);
         }
         void MoveInput(MoveDirection dir)
         {
@@ -1402,7 +1398,7 @@ namespace EvlaLio.Games.YI2048
             ADRequest request = new ADRequest()
             {
                 adType = ADType.Reward,
-                channel = 0
+                channel = ADChannelType.Any
             };
             ADManagerTemplate.Instance.PlayAD(request, callback);
         }
@@ -1428,7 +1424,7 @@ namespace EvlaLio.Games.YI2048
             ADRequest request = new ADRequest()
             {
                 adType = ADType.Reward,
-                channel = 0
+                channel = ADChannelType.Any
             };
             ADManagerTemplate.Instance.PlayAD(request, callback);
         }

@@ -134,7 +134,7 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public float cellHeight => cell_pre ? cell_pre.GetComponent<RectTransform>().rect.height : 180f;
 
-        public float cellSpace => grid ? ((VerticalLayoutGroup)grid.GetComponent<VerticalLayoutGroup>()).spacing : 10f;
+        public float cellSpace => grid ? grid.GetComponent<VerticalLayoutGroup>().spacing : 10f;
 
         public float veiwHeight => view ? view.GetComponent<RectTransform>().rect.height : 1130f;
 

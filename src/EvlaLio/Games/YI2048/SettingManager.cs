@@ -81,8 +81,7 @@ namespace EvlaLio.Games.YI2048
 
         public void Save()
         {
-            string json_settingData = settingData.SerializeObject();
-            PlayerPrefs.SetString(key_Settings, json_settingData);
+            PlayerPrefs.SetString(key_Settings, settingData.SerializeObject());
         }
 
         /// <summary>
