@@ -152,9 +152,9 @@ namespace EvlaLio.Games.YI2048
 			gameObject.SetActive(false);
 
 			// Normal close gives a 5% chance of one extra free count.
-			float ra = 0.05f;
+			float chance = 0.05f;
 
-			if (UnityEngine.Random.Range(0f, 1f) < ra)
+			if (UnityEngine.Random.Range(0f, 1f) < chance)
 			{
 				manager.jSZ.data.freeCount++;
 				manager.jSZ.Save();
