@@ -134,7 +134,7 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public float cellHeight => cell_pre ? cell_pre.GetComponent<RectTransform>().rect.height : 180f;
 
-        public float cellSpace => grid ? ((VerticalLayoutGroup)grid.GetComponent<VerticalLayoutGroup>()).spacing : 10f;
+        public float cellSpace => grid ? grid.GetComponent<VerticalLayoutGroup>().spacing : 10f;
 
         public float veiwHeight => view ? view.GetComponent<RectTransform>().rect.height : 1130f;
 
@@ -303,20 +303,20 @@ namespace EvlaLio.Games.YI2048
             {
                 player_inRank.value = manager.superMarketValue;
                 bool found = false;
-                int rw = 1;
+                int rank = 1;
                 for (int i = 0; i < competitorsCells.Count; i++)
                 {
                     var cell = competitorsCells[i];
                     if (!found && player_inRank.value.CompareTo(cell.value) > 0)
                     {
                         found = true;
-                        player_inRank.rank = rw;
+                        player_inRank.rank = rank;
                         player_inRank.transform.SetSiblingIndex(i);
                     }
 
                     // Competitors at or after the player's slot move down by one rank.
-                    cell.rank = (rw) + (found ? 1 : 0);
-                    rw++;
+                    cell.rank = (rank) + (found ? 1 : 0);
+                    rank++;
                 }
                 if (!found)
                 {
