@@ -137,7 +137,7 @@ namespace EvlaLio.AudioStudio
                 // holds a note. 99999 caps the scan.
                 for (int iStart = noteStartIndex; iStart < 99999; iStart++)
                 {
-                    bool flag = false;
+                    bool notePlayed = false;
                     // Stops at the first note starting past the window, so this relies on notes
                     // being ordered by start.
                     for (int j = trackNoteIndex; j < notes.Count; j++)
@@ -157,7 +157,7 @@ namespace EvlaLio.AudioStudio
                                 this.instruments[instrumentIndex].NoteOn(note.note + noteHeightOffset, note.velocity, (note.end - note.start) * 0.2f, (note.start - iStart) * 0.2f);
                             }
                             trackNoteIndexs[i]++;
-                            flag = true;
+                            notePlayed = true;
                         }
                         else
                         {
@@ -177,7 +177,7 @@ namespace EvlaLio.AudioStudio
                         }
                         break;
                     }
-                    else if (flag)
+                    else if (notePlayed)
                     {
                         // Keeps the window that just played as the next start. Its notes are
                         // already past trackNoteIndexs[i], so they are not repeated.

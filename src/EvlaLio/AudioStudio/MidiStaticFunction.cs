@@ -48,8 +48,8 @@ namespace EvlaLio.AudioStudio
         public static void ReadMidiTrack(MidiFileTrack midiFileTrack, Track midiTrack, int sequencerDivision)
         {
             // Per pitch, the start time and velocity of a note-on still waiting for its note-off.
-            Dictionary<int, float> dictionary = new Dictionary<int, float>();
-            Dictionary<int, float> dictionary2 = new Dictionary<int, float>();
+            Dictionary<int, float> noteStarts = new Dictionary<int, float>();
+            Dictionary<int, float> noteVelocities = new Dictionary<int, float>();
             for (int i = 0; i < midiTrack.Count; i++)
             {
                 MidiEvent midiEvent = midiTrack.GetMidiEvent(i);
@@ -57,36 +57,36 @@ namespace EvlaLio.AudioStudio
                 {
                     // Status bytes are compared whole, so only note events on the first MIDI
                     // channel match; other channels are ignored.
-                    byte b = (byte)(midiEvent.MidiMessage.GetBytes()[0] & 255);
-                    byte b2 = (byte)(midiEvent.MidiMessage.GetBytes()[1] & 255);
-                    byte b3 = (byte)(midiEvent.MidiMessage.GetBytes()[2] & 255);
+                    byte status = (byte)(midiEvent.MidiMessage.GetBytes()[0] & 255);
+                    byte pitch = (byte)(midiEvent.MidiMessage.GetBytes()[1] & 255);
+                    byte velocity = (byte)(midiEvent.MidiMessage.GetBytes()[2] & 255);
                     // Same unit as the file length. At Division 480, tick 240 gives 2.
-                    float num = 4f * (float)midiEvent.AbsoluteTicks / (float)sequencerDivision;
+                    float time = 4f * (float)midiEvent.AbsoluteTicks / (float)sequencerDivision;
                     // A note-on with velocity 0 counts as a note-off, as MIDI allows.
-                    if (b == 128 || (b == 144 && b3 == 0))
+                    if (status == 128 || (status == 144 && velocity == 0))
                     {
                         // A note-off with no pending note-on for that pitch is ignored.
-                        if (dictionary.ContainsKey((int)b2))
+                        if (noteStarts.ContainsKey((int)pitch))
                         {
                             Note note = new Note();
-                            note.note = b2;
-                            note.start = dictionary[(int)b2];
-                            note.end = num;
-                            note.velocity = dictionary2[(int)b2];
+                            note.note = pitch;
+                            note.start = noteStarts[(int)pitch];
+                            note.end = time;
+                            note.velocity = noteVelocities[(int)pitch];
                             // Notes are appended when they end; the list is put in start order
                             // after the last event, as MidiMusic reads it.
                             midiFileTrack.notes.Add(note);
-                            dictionary.Remove((int)b2);
-                            dictionary2.Remove((int)b2);
+                            noteStarts.Remove((int)pitch);
+                            noteVelocities.Remove((int)pitch);
                         }
                     }
-                    else if (b == 144)
+                    else if (status == 144)
                     {
                         // A second note-on for the same pitch replaces the pending start; the
                         // earlier one never becomes a note.
-                        dictionary[(int)b2] = num;
+                        noteStarts[(int)pitch] = time;
                         // Velocity 127 maps to 1, 64 to about 0.5.
-                        dictionary2[(int)b2] = Mathf.Min(1f, (float)b3 / 127f);
+                        noteVelocities[(int)pitch] = Mathf.Min(1f, (float)velocity / 127f);
                     }
                 }
             }
