@@ -108,7 +108,7 @@ namespace EvlaLio
                 }
             }
             // Falls back to item 0 if the slot at index is a destroyed or null object.
-            GameObject tempGo = TargetList[0];
+            GameObject picked = TargetList[0];
             int i = 0;
             foreach (var go in TargetList)
             {
@@ -120,14 +120,14 @@ namespace EvlaLio
                     go.gameObject.SetActive(!ActiveTarget);
                     if (i == index)
                     {
-                        tempGo = go;
+                        picked = go;
                     }
                 }
                 i++;
 
             }
-            tempGo.gameObject.SetActive(ActiveTarget);
-            return tempGo;
+            picked.gameObject.SetActive(ActiveTarget);
+            return picked;
         }
         /// <summary>
         /// Same pick-one rule as the GameObject overload, driven through IPickable.SetActive
@@ -152,16 +152,16 @@ namespace EvlaLio
                 }
             }
             // Item 0 is the fallback when the entry at index is null.
-            IPickable tempGo = TargetList[0];
+            IPickable picked = TargetList[0];
             int i = 0;
-            foreach (var IPickable in TargetList)
+            foreach (var pickable in TargetList)
             {
-                if (IPickable != null)
+                if (pickable != null)
                 {
-                    IPickable.SetActive(!ActiveTarget);
+                    pickable.SetActive(!ActiveTarget);
                     if (i == index)
                     {
-                        tempGo = IPickable;
+                        picked = pickable;
                     }
 
                 }
@@ -170,8 +170,8 @@ namespace EvlaLio
             }
             // Runs after the loop, so the chosen item's state is not undone by the pass that set
             // all items to !ActiveTarget.
-            tempGo.SetActive(ActiveTarget);
-            return tempGo;
+            picked.SetActive(ActiveTarget);
+            return picked;
         }
         /// <summary>
         /// 全都显示/隐藏
@@ -235,9 +235,9 @@ namespace EvlaLio
                 return;
             }
             // Null entries (items without an IPickable) are skipped, as in PickOneObjectInlistAt.
-            foreach (var IPickable in TargetList)
+            foreach (var pickable in TargetList)
             {
-                IPickable?.SetActive(ActiveTarget);
+                pickable?.SetActive(ActiveTarget);
             }
         }
 
@@ -365,9 +365,9 @@ namespace EvlaLio
                 return null;
             }
             List<V> values = new List<V>();
-            foreach (var temp in _list)
+            foreach (var item in _list)
             {
-                V value = dlg(temp);
+                V value = dlg(item);
                 // When allowNullValue is false, results equal to null are dropped, so the output
                 // can be shorter than the input.
                 if (allowNullValue || value != null)
@@ -547,10 +547,10 @@ namespace EvlaLio
             // The predicate sees the position, not the item. For example, i => i % 2 == 0 keeps
             // items 0, 2, 4 and so on.
             List<T> back = new List<T>();
-            for (int i0 = 0; i0 < _list.Length; i0++)
+            for (int i = 0; i < _list.Length; i++)
             {
-                T item = _list[i0];
-                if (filter(i0))
+                T item = _list[i];
+                if (filter(i))
                 {
                     back.Add(item);
                 }
@@ -573,9 +573,9 @@ namespace EvlaLio
                 return null;
             }
             List<V> values = new List<V>();
-            foreach (var temp in _list)
+            foreach (var item in _list)
             {
-                V value = dlg(temp);
+                V value = dlg(item);
                 if (allowNullValue || value != null)
                 {
                     values.Add(value);
@@ -1398,7 +1398,7 @@ namespace EvlaLio
         public static string ToAlphabetNumber(this int value, bool useCapital = false)
         {
             int num = value; int ALPHABET_CNT = 26; char ALPHABET_HEAD_CHAR = useCapital ? 'A' : 'a';
-            string rev = ""; string ret2 = "";
+            string rev = ""; string ret = "";
             while (num > 0)
             {
                 int x = num % ALPHABET_CNT;
@@ -1411,8 +1411,8 @@ namespace EvlaLio
                     rev += (char)(ALPHABET_HEAD_CHAR + x - 1);
             }
             for (int i = 0; i < rev.Length; i++)
-                ret2 += rev[rev.Length - 1 - i];
-            return ret2;
+                ret += rev[rev.Length - 1 - i];
+            return ret;
         }
 
 
@@ -1638,19 +1638,19 @@ namespace EvlaLio
                 // Next excludes its upper bound, so the first value is 16 to 55, and the last of
                 // those uses a smaller second-value range.
                 int regions = rm.Next(0x10, 0x38);
-                int a;
+                int position;
                 if (regions == 55)
                 {
-                    a = rm.Next(1, 90);
+                    position = rm.Next(1, 90);
                 }
                 else
                 {
-                    a = rm.Next(1, 95);
+                    position = rm.Next(1, 95);
                 }
                 // Both values are offset by 0xA0 to form the two bytes of one code.
-                int number16_1 = 0xA0 + regions;
-                int number16_2 = 0xA0 + a;
-                byte[] bytes = new byte[] { (byte)number16_1, (byte)number16_2 };
+                int highByte = 0xA0 + regions;
+                int lowByte = 0xA0 + position;
+                byte[] bytes = new byte[] { (byte)highByte, (byte)lowByte };
                 string aa = gb.GetString(bytes);
                 str += aa;
             }
