@@ -50,20 +50,20 @@ namespace EvlaLio.RandomNameLibrayGenerate{
         public void GenerateNameByIndex(int index) {
             if (index >= newName2.Length) {
                 //补齐缺少的
-                char t = EIExtension.GenerateChineseWord(1)[0];
+                char newChar = EIExtension.GenerateChineseWord(1)[0];
                 // Throws if newName2 is null.
-                newName2 += t;
+                newName2 += newChar;
             } else {
-                string _str = "";
-                char t = EIExtension.GenerateChineseWord(1)[0];
+                string result = "";
+                char newChar = EIExtension.GenerateChineseWord(1)[0];
                 for (int i = 0; i < newName2.Length; i++) {
                     if (i != index) {
-                        _str += newName2[i];
+                        result += newName2[i];
                     } else {
-                        _str += t;
+                        result += newChar;
                     }
                 }
-                newName2 = _str;
+                newName2 = result;
             }
             
 
@@ -74,13 +74,13 @@ namespace EvlaLio.RandomNameLibrayGenerate{
             }
         }
         public void WriteToJsonFile() {
-            string js = EIExtension.SerializeObject(library);
+            string json = EIExtension.SerializeObject(library);
 
             // FileMode.Create overwrites an existing file; the folder must already exist.
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write)) {
 
                 using (TextWriter tw = new StreamWriter(fs, encoding)) {
-                    tw.Write(js);
+                    tw.Write(json);
                 }
             }
         }
