@@ -1376,18 +1376,17 @@ namespace EvlaLio
             // A value with no unit at all is printed unchanged.
             if (unit == 0)
             {
-                return s.ToString() + unitString;
+                return s + unitString;
             }
             else if (index == 0)
             {
                 // With no digit groups to split, the value is padded with zeros after the point up
                 // to pric digits. 5 with valueUnit 1 gives "5.000k".
-                return s.ToString() + "." + "0000".Substring(0, substr_Length - _length) + unitString;
+                return s + "." + "0000".Substring(0, substr_Length - _length) + unitString;
             }
             else
             {
-                var openUnitValue = s.Insert(s.Length - index * 3, ".").Substring(0, substr_Length + 1) + unitString;
-                return openUnitValue;
+                return s.Insert(s.Length - index * 3, ".").Substring(0, substr_Length + 1) + unitString;
             }
         }
 
@@ -1430,14 +1429,12 @@ namespace EvlaLio
             {
                 // 123456 becomes "12.3456", is cut to 5 characters "12.34", and gets 万 appended.
                 // TrimEnd drops a trailing point if the cut lands on it.
-                string temp = numberToString.Insert(numberToString.Length - 4, ".").Substring(0, 5);
-                return value + temp.TrimEnd('.') + "万";
+                return value + numberToString.Insert(numberToString.Length - 4, ".").Substring(0, 5).TrimEnd('.') + "万";
             }
             else if (99999999 < num && num <= 99999999999)
             {
                 // 100000000 becomes "1.00000000", which is cut to "1.000" before 亿 is added.
-                string temp = numberToString.Insert(numberToString.Length - 8, ".").Substring(0, 5);
-                return value + temp.TrimEnd('.') + "亿";
+                return value + numberToString.Insert(numberToString.Length - 8, ".").Substring(0, 5).TrimEnd('.') + "亿";
             }
             else
             {
@@ -1651,8 +1648,7 @@ namespace EvlaLio
                 int highByte = 0xA0 + regions;
                 int lowByte = 0xA0 + position;
                 byte[] bytes = new byte[] { (byte)highByte, (byte)lowByte };
-                string aa = gb.GetString(bytes);
-                str += aa;
+                str += gb.GetString(bytes);
             }
             return str;
         }

@@ -61,32 +61,32 @@ namespace EvlaLio.AudioStudio
                     byte pitch = (byte)(midiEvent.MidiMessage.GetBytes()[1] & 255);
                     byte velocity = (byte)(midiEvent.MidiMessage.GetBytes()[2] & 255);
                     // Same unit as the file length. At Division 480, tick 240 gives 2.
-                    float time = 4f * (float)midiEvent.AbsoluteTicks / (float)sequencerDivision;
+                    float time = 4f * midiEvent.AbsoluteTicks / sequencerDivision;
                     // A note-on with velocity 0 counts as a note-off, as MIDI allows.
                     if (status == 128 || (status == 144 && velocity == 0))
                     {
                         // A note-off with no pending note-on for that pitch is ignored.
-                        if (noteStarts.ContainsKey((int)pitch))
+                        if (noteStarts.ContainsKey(pitch))
                         {
                             Note note = new Note();
                             note.note = pitch;
-                            note.start = noteStarts[(int)pitch];
+                            note.start = noteStarts[pitch];
                             note.end = time;
-                            note.velocity = noteVelocities[(int)pitch];
+                            note.velocity = noteVelocities[pitch];
                             // Notes are appended when they end; the list is put in start order
                             // after the last event, as MidiMusic reads it.
                             midiFileTrack.notes.Add(note);
-                            noteStarts.Remove((int)pitch);
-                            noteVelocities.Remove((int)pitch);
+                            noteStarts.Remove(pitch);
+                            noteVelocities.Remove(pitch);
                         }
                     }
                     else if (status == 144)
                     {
                         // A second note-on for the same pitch replaces the pending start; the
                         // earlier one never becomes a note.
-                        noteStarts[(int)pitch] = time;
+                        noteStarts[pitch] = time;
                         // Velocity 127 maps to 1, 64 to about 0.5.
-                        noteVelocities[(int)pitch] = Mathf.Min(1f, (float)velocity / 127f);
+                        noteVelocities[pitch] = Mathf.Min(1f, velocity / 127f);
                     }
                 }
             }

@@ -23,8 +23,7 @@ namespace EvlaLio.ExcelTool {
                 using (FileStream mStream = File.Open(excelFile, FileMode.Open, FileAccess.Read)) { //对要操作的Excel进行开辟内存，开辟时候需要是FileMode为Open，FileAccess为Read形式的打开
                     // The OpenXml reader handles only .xlsx files.
                     using IExcelDataReader mExcelReader = ExcelReaderFactory.CreateOpenXmlReader(mStream);  //调用ExcelReaderFactory的静态函数CreateOpenXmlReader来创建实例
-                    DataSet mResultSet = mExcelReader.AsDataSet();//将mExcelReader转化为数据集以供读取表中内容
-                    return mResultSet;
+                    return mExcelReader.AsDataSet();//将mExcelReader转化为数据集以供读取表中内容
                 }
             } catch (Exception e) {
                 Debug.LogException(e);
@@ -81,8 +80,7 @@ namespace EvlaLio.ExcelTool {
 
             }
 
-            string data = JsonConvert.SerializeObject(dataList, Formatting.Indented);//将datalist进行序列化
-            return data;
+            return JsonConvert.SerializeObject(dataList, Formatting.Indented);//将datalist进行序列化
         }
 
         /// <summary>
