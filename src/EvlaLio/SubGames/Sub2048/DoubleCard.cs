@@ -13,14 +13,14 @@ namespace EvlaLio.SubGames.Sub2048 {
             var t = TriggerCard;
             if (t is NumberCard)
             {
-                var t_numberCard = TriggerCard as NumberCard;
-                t_numberCard.DoubleValue();
+                var numberCard = TriggerCard as NumberCard;
+                numberCard.DoubleValue();
                 onMoveEnd += delegate {
                     // The card may be destroyed before the callback runs. The failure is logged
                     // and swallowed.
                     try
                     {
-                        t_numberCard?.Show();
+                        numberCard?.Show();
                     }
                     catch (System.Exception)
                     {

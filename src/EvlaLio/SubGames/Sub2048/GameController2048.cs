@@ -213,15 +213,15 @@ namespace EvlaLio.SubGames.Sub2048
             });
 
             // Cards are sorted from high to low and placed along the snake path. Up to 16 cards
-            // fit, since preValues has one entry per cell.
-            Vector2Int[] preValues = GetSOrderPositions(corner);
+            // fit, since positions has one entry per cell.
+            Vector2Int[] positions = GetSOrderPositions(corner);
             for (int i = 0; i < cards.Count; i++)
             {
                 MergableCard card = cards[i];
-                Vector2Int pre = preValues[i];
-                RectTransform slot = slots[pre.x * 4 + pre.y];
+                Vector2Int pos = positions[i];
+                RectTransform slot = slots[pos.x * 4 + pos.y];
                 card.SetPosition(slot);
-                CardArray[pre.x][pre.y] = card;
+                CardArray[pos.x][pos.y] = card;
                 card.gameObject.SetActive(false);
             }
 
@@ -283,11 +283,11 @@ namespace EvlaLio.SubGames.Sub2048
             Comand_Do();
 
             Dictionary<NumberCard, Vector2Int> maxCards = GetMaxCards();
-            Vector2Int emptyPos = Vector2Int.zero;
+            Vector2Int positionSum = Vector2Int.zero;
             int i = 0;
             foreach (var card in maxCards)
             {
-                emptyPos += card.Value;
+                positionSum += card.Value;
                 if (i++ == 0)
                 {
                     // Only the first largest card loses one value step. This happens after the
@@ -300,7 +300,7 @@ namespace EvlaLio.SubGames.Sub2048
             // The largest cards are averaged into a centre point, and the board is re-sorted
             // toward the nearest corner. Example: maxima at (0,3) and (1,3) give (0.5,3), which is
             // corner 1.
-            int corner = GetPositionCorner(emptyPos.x / (float)maxCards.Count, emptyPos.y / (float)maxCards.Count);
+            int corner = GetPositionCorner(positionSum.x / (float)maxCards.Count, positionSum.y / (float)maxCards.Count);
             Sort(corner);
         }
 
@@ -367,11 +367,11 @@ namespace EvlaLio.SubGames.Sub2048
                 evt_onMoveEnd.Invoke();
             });
 
-            MergableCard card1 = null;
+            MergableCard nextCard = null;
             Vector2Int randomPos = GetRandomEmptyPos();
             // The next card comes from the spawner queue and is placed in a random empty cell.
-            card1 = spawner.GetNextCard();
-            var newCard = GenerateSpecialCard(card1, randomPos);
+            nextCard = spawner.GetNextCard();
+            var newCard = GenerateSpecialCard(nextCard, randomPos);
             newCard.gameObject.SetActive(false);
 
             if (useDrawCardEffect)
@@ -650,9 +650,9 @@ namespace EvlaLio.SubGames.Sub2048
             }
             else
             {
-                EffectCard equip = card as EffectCard;
+                EffectCard effectCard = card as EffectCard;
                 CardArray[x][y] = card;
-                equip.ExcuteGenerateEffect();
+                effectCard.ExcuteGenerateEffect();
             }
             return card;
         }
@@ -827,15 +827,15 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 return null;
             }
-            int[][] temp = new int[][] { new int[4], new int[4], new int[4], new int[4], };
+            int[][] converted = new int[][] { new int[4], new int[4], new int[4], new int[4], };
             for (int i = 0; i < 4; i++)
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    temp[i][j] = spawner.ConvertCardToIndex(CardArray[i][j]);
+                    converted[i][j] = spawner.ConvertCardToIndex(CardArray[i][j]);
                 }
             }
-            return temp;
+            return converted;
         }
 
         #endregion 记录行动栈
@@ -941,38 +941,38 @@ namespace EvlaLio.SubGames.Sub2048
                             bool lastToCurrent = lastCard.CanMergeCard(currentCard);
                             remainedCard = lastToCurrent ? lastCard : currentCard;
                             deleteCard = !lastToCurrent ? lastCard : currentCard;
-                            var tempRemaindedCard = remainedCard.MergeCard(deleteCard, ref onMergeEnd, ref onMoveEnd);
+                            var mergedCard = remainedCard.MergeCard(deleteCard, ref onMergeEnd, ref onMoveEnd);
                             // MergeCard can return null when both cards are used up. The slot then
                             // stays empty, so cardCount drops once more and the next card slides
                             // into moveIndex.
-                            if (!tempRemaindedCard)
+                            if (!mergedCard)
                             {
                                 cardCount--;
                             }
                             itemLine[i] = null;
-                            itemLine[moveIndex] = tempRemaindedCard;
+                            itemLine[moveIndex] = mergedCard;
                             currentCard.MovePosition(slotLine[moveIndex].position, moveDuration);
                             var _lastCard = lastCard;
                             var _CurrentCard = currentCard;
                             onMoveEnd += () =>
                             {
-                                if (tempRemaindedCard)
+                                if (mergedCard)
                                 {
                                     // The direction is the line's step vector from axisValues[0]
                                     // to axisValues[1], rotated a quarter turn. The same formula
                                     // is used for the bounce animation of cards that only moved.
                                     Vector2Int gridDirection = new Vector2Int(axisValues[0].y - axisValues[1].y, axisValues[1].x - axisValues[0].x);
-                                    if (tempRemaindedCard is NumberCard)
+                                    if (mergedCard is NumberCard)
                                     {
-                                        var temp = tempRemaindedCard as NumberCard;
-                                        mergeScore += temp.number;
-                                        if (temp.mValue > maxValue)
+                                        var mergedNumberCard = mergedCard as NumberCard;
+                                        mergeScore += mergedNumberCard.number;
+                                        if (mergedNumberCard.mValue > maxValue)
                                         {
-                                            maxValue = temp.mValue;
+                                            maxValue = mergedNumberCard.mValue;
                                         }
                                     }
 
-                                    if (tempRemaindedCard != _CurrentCard)
+                                    if (mergedCard != _CurrentCard)
                                     {
                                         DeleteCard(_CurrentCard);
                                     }
@@ -1200,8 +1200,8 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    MergableCard temp = CardArray[i][j];
-                    if (temp && card == temp)
+                    MergableCard cellCard = CardArray[i][j];
+                    if (cellCard && card == cellCard)
                     {
                         return new Vector2Int(i, j);
                     }
@@ -1234,10 +1234,10 @@ namespace EvlaLio.SubGames.Sub2048
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (temp.mValue > max)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (numberCard.mValue > max)
                         {
-                            max = temp.mValue;
+                            max = numberCard.mValue;
                         }
                     }
                 }
@@ -1256,10 +1256,10 @@ namespace EvlaLio.SubGames.Sub2048
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (min == 0 || temp.mValue < min)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (min == 0 || numberCard.mValue < min)
                         {
-                            min = temp.mValue;
+                            min = numberCard.mValue;
                         }
                     }
                 }
@@ -1348,22 +1348,22 @@ namespace EvlaLio.SubGames.Sub2048
         {
             int maxValue = GetMaxCardValue();
             List<NumberCard> allmax = new List<NumberCard>();
-            Dictionary<NumberCard, Vector2Int> dics = new Dictionary<NumberCard, Vector2Int>();
+            Dictionary<NumberCard, Vector2Int> maxCardDic = new Dictionary<NumberCard, Vector2Int>();
             for (int i = 0; i < 4; i++)
             {
                 for (int j = 0; j < 4; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (temp.mValue == maxValue)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (numberCard.mValue == maxValue)
                         {
-                            dics.Add(temp, new Vector2Int(i, j));
+                            maxCardDic.Add(numberCard, new Vector2Int(i, j));
                         }
                     }
                 }
             }
-            return dics;
+            return maxCardDic;
         }
 
         /// <summary>
@@ -1385,8 +1385,8 @@ namespace EvlaLio.SubGames.Sub2048
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        allNumberSum += temp.number;
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        allNumberSum += numberCard.number;
                     }
                 }
             }
@@ -1401,7 +1401,7 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The suffix table has 12 entries and index 0 is the empty suffix. The wrap-around
             // below divides by 11, which is the count of non-empty suffixes.
-            string[] unit = new string[] { "", "K", "M", "G", "T", "P", "E", "Z", "Y", "B", "N", "D", };
+            string[] units = new string[] { "", "K", "M", "G", "T", "P", "E", "Z", "Y", "B", "N", "D", };
 
             int minV = GetMinCardValue();
             int maxV = GetMaxCardValue();
@@ -1413,34 +1413,34 @@ namespace EvlaLio.SubGames.Sub2048
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
                         // Each card adds 2^(mValue - unit*10), cut to int, so a card far below the
                         // unit adds 0. Example: unit 2 and mValue 15 gives 2^-5, which becomes 0.
-                        value += (int)CalculateValueByUnit(temp.mValue, valueUnit);
+                        value += (int)CalculateValueByUnit(numberCard.mValue, valueUnit);
                     }
                 }
             }
 
-            string tempUnit = null;
-            if (valueUnit < unit.Length)
+            string unitString = null;
+            if (valueUnit < units.Length)
             {
-                tempUnit += unit[valueUnit];
+                unitString += units[valueUnit];
             }
             else
             {
                 // Past the end of the table the last suffix is repeated once for every 11 steps
                 // and the remainder is added after it. Example: valueUnit 25 gives "DD" plus
-                // unit[3], so "DDG".
-                int counter = valueUnit / (unit.Length - 1);
+                // units[3], so "DDG".
+                int counter = valueUnit / (units.Length - 1);
                 for (int i = 0; i < counter; i++)
                 {
-                    tempUnit += unit[unit.Length - 1];
+                    unitString += units[units.Length - 1];
                 }
-                int rest = valueUnit % (unit.Length - 1);
-                tempUnit += unit[rest];
+                int rest = valueUnit % (units.Length - 1);
+                unitString += units[rest];
             }
 
-            allNumberSum_EINumber = value.ToString() + tempUnit;
+            allNumberSum_EINumber = value.ToString() + unitString;
             superSum = new SuperNumber { value = value, unit = valueUnit };
         }
 
@@ -1464,12 +1464,12 @@ namespace EvlaLio.SubGames.Sub2048
             }
 
             Vector2Int[] poses = new Vector2Int[LINE_COUNT * LINE_COUNT];
-            bool isheng = corner >= 2; //是不是在下边行
+            bool isBottom = corner >= 2; //是不是在下边行
             bool isReverse = (corner == 1 || corner == 3); //marix中的数据是不是倒序，行优先在右边逆序
             int j = 0;
             for (int i = 0; i < 4; i++)
             {
-                int xStart = isheng ? 3 - i : i;
+                int xStart = isBottom ? 3 - i : i;
                 for (int k = 0; k < 4; k++)
                 {
                     // This makes a snake path: alternate rows go the other way, so the order of

@@ -49,25 +49,25 @@ namespace EvlaLio.SubGames.Sub2048
         /// </summary>
         public int Compare(MergableCard x, MergableCard y)
         {
-            var t1 = x as NumberCard;
-            var t2 = y as NumberCard;
-            int v = 0;
-            if (t1)
+            var xNumberCard = x as NumberCard;
+            var yNumberCard = y as NumberCard;
+            int result = 0;
+            if (xNumberCard)
             {
-                if (t2)
+                if (yNumberCard)
                 {
-                    v = t1.mValue.CompareTo(t2.mValue);
+                    result = xNumberCard.mValue.CompareTo(yNumberCard.mValue);
                 }
                 else
                 {
-                    v = 1;
+                    result = 1;
                 }
             }
             else
             {
-                v = t2 ? -1 : 0;
+                result = yNumberCard ? -1 : 0;
             }
-            return v;
+            return result;
         }
         public int CompareTo(MergableCard other)
         {

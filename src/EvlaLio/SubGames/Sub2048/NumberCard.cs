@@ -54,10 +54,10 @@ namespace EvlaLio.SubGames.Sub2048 {
         {
             if (otherCard is NumberCard)
             {
-                NumberCard number = otherCard as NumberCard;
+                NumberCard numberCard = otherCard as NumberCard;
                 // Only equal exponents merge. This card is returned as the survivor, and null
                 // means no merge.
-                if (this.mValue == number.mValue)
+                if (this.mValue == numberCard.mValue)
                 {
                     if(this!=null)
                     {
@@ -87,8 +87,8 @@ namespace EvlaLio.SubGames.Sub2048 {
         {
             if (otherCard is NumberCard)
             {
-                NumberCard number = otherCard as NumberCard;
-                return this.mValue == number.mValue;
+                NumberCard numberCard = otherCard as NumberCard;
+                return this.mValue == numberCard.mValue;
             }
             return false;
         }
@@ -186,25 +186,25 @@ namespace EvlaLio.SubGames.Sub2048 {
 
         public static string GetValueString(int valuePart, int unitPart)
         {
-            int m_value = (int)Mathf.Pow(2, valuePart);
-            SuperNumber s_number = new SuperNumber();
-            s_number.value = m_value;
-            s_number.unit = unitPart;
+            int shownValue = (int)Mathf.Pow(2, valuePart);
+            SuperNumber superNumber = new SuperNumber();
+            superNumber.value = shownValue;
+            superNumber.unit = unitPart;
             // This local list shadows the static units. Indices beyond it go to ToAlphabetNumber,
-            // offset by enum_num + 1 = 27.
+            // offset by alphabetCount + 1 = 27.
             string[] units = { "", "k", "m", "b", "t" };
             int index = unitPart;
             string unit = null;
-            int enum_num = 26;
+            int alphabetCount = 26;
             if (index < units.Length)
             {
                 unit = units[index];
             }
             else
             {
-                unit = EIExtension.ToAlphabetNumber(index - units.Length + (enum_num + 1), false);
+                unit = EIExtension.ToAlphabetNumber(index - units.Length + (alphabetCount + 1), false);
             }
-            return m_value.ToString() + unit;
+            return shownValue.ToString() + unit;
         }
 
 

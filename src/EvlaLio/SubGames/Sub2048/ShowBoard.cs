@@ -130,7 +130,7 @@ namespace EvlaLio.SubGames.Sub2048 {
                     rt.pivot = new Vector2(0.5f, 0.5f);
                 };
         }
-        public virtual void PlayDoungAnimation(Vector2Int dir, int power = 0) {
+        public virtual void PlayDoungAnimation(Vector2Int dir, int powerLevel = 0) {
             MoveDirection _dir = MoveDirection.Up;
             // A zero x is read as vertical, so a zero vector counts as Down and any non-zero x
             // wins over y.
@@ -140,7 +140,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             else {
                 _dir = dir.x > 0 ? MoveDirection.Right : MoveDirection.Left;
             }
-            PlayDoungAnimation(_dir, power);
+            PlayDoungAnimation(_dir, powerLevel);
         }
 
         /// <summary>

@@ -687,11 +687,11 @@ namespace EvlaLio.SubGames.Sub2048
         {
             //通过坐标数组生成各个方向的卡片队列
             MergableCard[] CardLine = new MergableCard[4];
-            RectTransform[] TransLine = new RectTransform[4];
+            RectTransform[] slotLine = new RectTransform[4];
             for (int i = 0; i < 4; i++)
             {
                 CardLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
-                TransLine[i] = slots[axisValues[i].x * 4 + axisValues[i].y];
+                slotLine[i] = slots[axisValues[i].x * 4 + axisValues[i].y];
             }
             // 发生移动合并的卡片
             //移动检查卡片
@@ -740,7 +740,7 @@ namespace EvlaLio.SubGames.Sub2048
                             CardLine[moveIndex] = remainedCard; // 被执行者
                             // The incoming card always animates into the merged slot, even if it
                             // is the one that survives.
-                            currentCard.MovePosition(TransLine[moveIndex].position, moveDuration); // 被移动,offical
+                            currentCard.MovePosition(slotLine[moveIndex].position, moveDuration); // 被移动,offical
                             MergableCard _lastCard = lastCard;
                             MergableCard _CurrentCard = currentCard;
                             // Score, max level and destruction of the consumed card are deferred
@@ -752,7 +752,7 @@ namespace EvlaLio.SubGames.Sub2048
                                 {
                                     // Move direction derived from the first two line positions,
                                     // rotated to match the animation axes.
-                                    Vector2Int animeValue = new Vector2Int(axisValues[0].y - axisValues[1].y, axisValues[1].x - axisValues[0].x);
+                                    Vector2Int gridDirection = new Vector2Int(axisValues[0].y - axisValues[1].y, axisValues[1].x - axisValues[0].x);
                                     if (remainedCard as NumberCard)
                                     {
                                         NumberCard remainedNumberCard = remainedCard as NumberCard;
@@ -787,7 +787,7 @@ namespace EvlaLio.SubGames.Sub2048
                     {
                         CardLine[i] = null;
                         CardLine[moveIndex] = currentCard;
-                        currentCard.MovePosition(TransLine[moveIndex].position, moveDuration);
+                        currentCard.MovePosition(slotLine[moveIndex].position, moveDuration);
                         int moveDistance = i - moveIndex;
                         onMovingEnd += () =>
                         {
@@ -1299,20 +1299,20 @@ namespace EvlaLio.SubGames.Sub2048
             Vector2Int[] positions = new Vector2Int[16];
             // Corners 2 and 3 start from row 3; corners 1 and 3 flip the direction of the first
             // row.
-            bool Xchange = corner >= 2;
-            bool Ychange = corner == 1 || corner == 3;
-            int ii = 0;
+            bool isBottom = corner >= 2;
+            bool isReverse = corner == 1 || corner == 3;
+            int index = 0;
             for (int i = 0; i < 4; i++)
             {
-                int xii = Xchange ? 3 - i : i;
+                int x = isBottom ? 3 - i : i;
                 for (int j = 0; j < 4; j++)
                 {
                     // Snake order: alternate rows run in opposite directions, so consecutive
                     // positions stay adjacent. For corner 0, row 0 runs y=3..0 and row 1 runs
                     // y=0..3.
-                    int yii = Ychange == (i % 2 != 0) ? j : 3 - j;
-                    positions[ii] = new Vector2Int(xii, yii);
-                    ii++;
+                    int y = isReverse == (i % 2 != 0) ? j : 3 - j;
+                    positions[index] = new Vector2Int(x, y);
+                    index++;
                 }
             }
             return positions;
