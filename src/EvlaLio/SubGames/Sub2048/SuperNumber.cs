@@ -114,10 +114,10 @@ namespace EvlaLio.SubGames.Sub2048 {
             }
             // Dividing the expanded form keeps more digits through the int truncation. Example: 5
             // unit 1 / 2 becomes 5000 / 2 = 2500 unit 0.
-            var simple = a.complex;
-            var newValue = (int)((float)simple.value / (float)b);
-            simple.value = newValue;
-            return simple.complex;
+            var expanded = a.complex;
+            var newValue = (int)((float)expanded.value / (float)b);
+            expanded.value = newValue;
+            return expanded.complex;
         }
         public static SuperNumber operator /(SuperNumber a, float b)
         {
@@ -125,13 +125,13 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 return null;
             }
-            var simple = a.complex;
+            var expanded = a.complex;
             // The result is truncated toward zero to a whole value.
-            float newValue = (int)((float)simple.value / (float)b);
+            float newValue = (int)((float)expanded.value / (float)b);
             int new_value = (int)newValue;
 
-            simple.value = new_value;
-            return simple.complex;
+            expanded.value = new_value;
+            return expanded.complex;
         }
 
         public static SuperNumber operator *(SuperNumber a, SuperNumber b)
