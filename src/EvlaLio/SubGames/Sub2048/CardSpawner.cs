@@ -27,8 +27,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             }
             else if(index < 0)
             {
-                int value = (-index-1);
-                return effectCards[value];
+                return effectCards[-index-1];
             }
             return null;
         }

@@ -10,8 +10,7 @@ namespace EvlaLio.SubGames.Sub2048 {
         /// </summary>
         public override void ExcuteMergeEffect(MergableCard TriggerCard, ref UnityAction onMergeEnd, ref UnityAction onMoveEnd)
         {
-            var t = TriggerCard;
-            if (t is NumberCard)
+            if (TriggerCard is NumberCard)
             {
                 var numberCard = TriggerCard as NumberCard;
                 numberCard.DoubleValue();

@@ -607,8 +607,7 @@ namespace EvlaLio.SubGames.Sub2048
                 Debug.Log("没有空位了");
                 return null;
             }
-            MergableCard card_pre = spawner.GetCard(0);
-            return GenerateSpecialCard(card_pre);
+            return GenerateSpecialCard(spawner.GetCard(0));
         }
 
         private MergableCard GenerateSpecialCard(MergableCard newCard_pre)
@@ -880,8 +879,7 @@ namespace EvlaLio.SubGames.Sub2048
                     {
                         // The merge check is done in both orders because CanMergeCard may not be
                         // symmetric between card types. MoveLine uses the same two-way test.
-                        bool any = lastCard.CanMergeCard(currentCard) || currentCard.CanMergeCard(lastCard);
-                        if (any)
+                        if (lastCard.CanMergeCard(currentCard) || currentCard.CanMergeCard(lastCard))
                         {
                             cardCount--;
                             return true;
@@ -1306,8 +1304,7 @@ namespace EvlaLio.SubGames.Sub2048
 
         private int GetAllNumberCardCount()
         {
-            var numbers = GetAllNumberCards();
-            return numbers.Count;
+            return GetAllNumberCards().Count;
         }
 
         public int GetLowValueCardCount(int value)

@@ -308,8 +308,7 @@ namespace EvlaLio.SubGames.Sub2048
                 Debug.Log("没有空位了");
                 return null;
             }
-            MergableCard newCard_pre = GetRandomCardPrefab();
-            return GenerateSpecialCard(newCard_pre);
+            return GenerateSpecialCard(GetRandomCardPrefab());
         }
 
         /// <summary>
@@ -975,8 +974,7 @@ namespace EvlaLio.SubGames.Sub2048
             int emptyCount = GetEmptyCount();
             if (emptyCount > 0)
             {
-                int randomIndex = UnityEngine.Random.Range(0, emptyCount);
-                return randomIndex;
+                return UnityEngine.Random.Range(0, emptyCount);
             }
             else
             {
@@ -1445,8 +1443,7 @@ namespace EvlaLio.SubGames.Sub2048
             }
             else
             {
-                int index = GetRandomCardPrefabIndex();
-                nextCard = card_pres[index];
+                nextCard = card_pres[GetRandomCardPrefabIndex()];
             }
             MergableCard newCard = GenerateSpecialCard(nextCard, emptyPos);
             // The new card is hidden until its reveal, either now with a drop-in tween or after
@@ -1662,9 +1659,8 @@ namespace EvlaLio.SubGames.Sub2048
 
         public void API_GenerateInstance()
         {
-            MergableCard card = GenerateRandomCard();
             // Null when the board is full.
-            card?.showBoard?.PlayGenerateAnimation();
+            GenerateRandomCard()?.showBoard?.PlayGenerateAnimation();
 
         }
         #region 重组队列
@@ -1802,7 +1798,7 @@ namespace EvlaLio.SubGames.Sub2048
             // The board is regrouped toward the quadrant holding the average position of all
             // max-value cards. Example: max cards at (0,3) and (1,3) average to (0.5, 3), corner
             // 1.
-            int corner = SubGame2048_Manager.GetPositionCorner((float)total.x / (float)maxCards.Count, (float)total.y / (float)maxCards.Count);
+            int corner = SubGame2048_Manager.GetPositionCorner((float)total.x / maxCards.Count, (float)total.y / maxCards.Count);
             Sort(corner);
         }
         #endregion

@@ -78,7 +78,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             // The difference in powers of 1000, and only its sign is used. Example: 2 unit 1
             // against 500 unit 0 expands to 2000 and 500, giving log10(4)/3 ≈ 0.2 > 0, so a is
             // greater.
-            float part_diff = Mathf.Log10((float)complex_a.value / (float)complex_b.value) / 3 + complex_a.unit - complex_b.unit;
+            float part_diff = Mathf.Log10((float)complex_a.value / complex_b.value) / 3 + complex_a.unit - complex_b.unit;
             if (part_diff != 0)
             {
 
@@ -105,7 +105,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             {
                 return 0;
             }  
-            return (float)a.value/(float)b.value * Mathf.Pow(1000, (a.unit - b.unit));
+            return (float)a.value/b.value * Mathf.Pow(1000, (a.unit - b.unit));
         }
         public static SuperNumber operator /(SuperNumber a, int b)
         {
@@ -115,8 +115,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             // Dividing the expanded form keeps more digits through the int truncation. Example: 5
             // unit 1 / 2 becomes 5000 / 2 = 2500 unit 0.
             var expanded = a.complex;
-            var newValue = (int)((float)expanded.value / (float)b);
-            expanded.value = newValue;
+            expanded.value = (int)((float)expanded.value / b);
             return expanded.complex;
         }
         public static SuperNumber operator /(SuperNumber a, float b)
@@ -127,10 +126,8 @@ namespace EvlaLio.SubGames.Sub2048 {
             }
             var expanded = a.complex;
             // The result is truncated toward zero to a whole value.
-            float newValue = (int)((float)expanded.value / (float)b);
-            int new_value = (int)newValue;
-
-            expanded.value = new_value;
+            float newValue = (int)((float)expanded.value / b);
+            expanded.value = (int)newValue;
             return expanded.complex;
         }
 
@@ -146,8 +143,7 @@ namespace EvlaLio.SubGames.Sub2048 {
             var simple_a = a.simple;
             var simple_b = b.simple;
 
-            SuperNumber ans = new SuperNumber() { value = simple_a.value * simple_b.value, unit = simple_a.unit + simple_b.unit };
-            return ans.complex;
+            return new SuperNumber() { value = simple_a.value * simple_b.value, unit = simple_a.unit + simple_b.unit }.complex;
         }
         public static SuperNumber operator *(SuperNumber a, int b)
         {
