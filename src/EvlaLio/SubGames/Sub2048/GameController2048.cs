@@ -41,7 +41,7 @@ namespace EvlaLio.SubGames.Sub2048
         /// <summary>
         /// Cells are indexed [row][column], and slots use the flat index row*4+column.
         /// </summary>
-        public MergableCard[][] CardArray = new MergableCard[][] { new MergableCard[4], new MergableCard[4], new MergableCard[4], new MergableCard[4] };
+        public MergableCard[][] CardArray = new MergableCard[][] { new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT] };
 
         public int maxValue;
         public int level = 1;
@@ -195,9 +195,9 @@ namespace EvlaLio.SubGames.Sub2048
             }
 
             List<MergableCard> cards = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -219,7 +219,7 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 MergableCard card = cards[i];
                 Vector2Int pos = positions[i];
-                RectTransform slot = slots[pos.x * 4 + pos.y];
+                RectTransform slot = slots[pos.x * LINE_COUNT + pos.y];
                 card.SetPosition(slot);
                 CardArray[pos.x][pos.y] = card;
                 card.gameObject.SetActive(false);
@@ -427,8 +427,8 @@ namespace EvlaLio.SubGames.Sub2048
             for (int i = 0; i < LINE_COUNT; i++)
             {
                 // A column is read from top to bottom, so index 0, at row 0, is the target edge.
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(j, i);
                 }
@@ -450,8 +450,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     // The rows are listed in reverse, so the same MoveLine packs cards toward row
                     // 3.
@@ -475,8 +475,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, j);
                 }
@@ -498,8 +498,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, 3 - j);
                 }
@@ -545,14 +545,14 @@ namespace EvlaLio.SubGames.Sub2048
         public void RemapByConvertedCardArray(int[][] convertedCardArray)
         {
             ClearAllCard();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (convertedCardArray[i][j] > 0)
                     {
                         var instance = CreateCard(spawner.GetCard(0)) as NumberCard;
-                        instance.SetPosition(slots[i * 4 + j].position);
+                        instance.SetPosition(slots[i * LINE_COUNT + j].position);
                         instance.SetValue_Instance(convertedCardArray[i][j]);
                         instance.showBoard?.PlayGenerateAnimation();
                         CardArray[i][j] = instance;
@@ -562,7 +562,7 @@ namespace EvlaLio.SubGames.Sub2048
                         var instance = CreateCard(spawner.GetCard(convertedCardArray[i][j]));
                         if (instance)
                         {
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.showBoard?.PlayGenerateAnimation();
                             CardArray[i][j] = instance;
                         }
@@ -639,7 +639,7 @@ namespace EvlaLio.SubGames.Sub2048
             MergableCard card = CreateCard(newCard_pre);
             int x = emptyPos.x;
             int y = emptyPos.y;
-            card.SetPosition(slots[x * 4 + y].position);
+            card.SetPosition(slots[x * LINE_COUNT + y].position);
             // A number card starts higher by level-1, so new cards grow with the level. An effect
             // card instead runs its generation effect once it is on the grid.
             if (card is NumberCard)
@@ -669,9 +669,9 @@ namespace EvlaLio.SubGames.Sub2048
         /// </summary>
         public void ClearAllCard()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -698,9 +698,9 @@ namespace EvlaLio.SubGames.Sub2048
             List<MergableCard> removedList = new List<MergableCard>();
             isCardMoving = true;
             Debug.Log("清除卡片中,不可移动");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (!card || !(card is NumberCard))
@@ -782,22 +782,22 @@ namespace EvlaLio.SubGames.Sub2048
             if (undoDatas.Count > 0 && undoDatas[0] != null && undoDatas[0].convertedCardArray != null)
             {
                 ClearAllCard();
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < LINE_COUNT; i++)
                 {
-                    for (int j = 0; j < 4; j++)
+                    for (int j = 0; j < LINE_COUNT; j++)
                     {
                         int index = undoDatas[0].convertedCardArray[i][j];
                         if (index > 0)
                         {
                             var instance = CreateCard(0) as NumberCard;
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.SetValue_Instance(index);
                             CardArray[i][j] = instance;
                         }
                         else if (index <= -1)
                         {
                             var instance = CreateCard(index);
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             CardArray[i][j] = instance;
                         }
                     }
@@ -826,10 +826,10 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 return null;
             }
-            int[][] converted = new int[][] { new int[4], new int[4], new int[4], new int[4], };
-            for (int i = 0; i < 4; i++)
+            int[][] converted = new int[][] { new int[LINE_COUNT], new int[LINE_COUNT], new int[LINE_COUNT], new int[LINE_COUNT], };
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     converted[i][j] = spawner.ConvertCardToIndex(CardArray[i][j]);
                 }
@@ -846,8 +846,8 @@ namespace EvlaLio.SubGames.Sub2048
         /// </summary>
         private bool CheckLine(Vector2Int[] axisValues)
         {
-            MergableCard[] itemLine = new MergableCard[4];
-            for (int i = 0; i < 4; i++)
+            MergableCard[] itemLine = new MergableCard[LINE_COUNT];
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 itemLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
             }
@@ -902,12 +902,12 @@ namespace EvlaLio.SubGames.Sub2048
         /// <param name="axisValues"></param>
         private void MoveLine(Vector2Int[] axisValues, ref UnityAction onMergeEnd, ref UnityAction onMoveEnd, out int mergeCount)
         {
-            MergableCard[] itemLine = new MergableCard[4];
-            RectTransform[] slotLine = new RectTransform[4];
+            MergableCard[] itemLine = new MergableCard[LINE_COUNT];
+            RectTransform[] slotLine = new RectTransform[LINE_COUNT];
             for (int i = 0; i < LINE_COUNT; i++)
             {
                 itemLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
-                slotLine[i] = slots[axisValues[i].x * 4 + axisValues[i].y];
+                slotLine[i] = slots[axisValues[i].x * LINE_COUNT + axisValues[i].y];
             }
 
             MergableCard lastCard = null;
@@ -915,7 +915,7 @@ namespace EvlaLio.SubGames.Sub2048
             int mergeCount_Temp = 0;
 
             int moveIndex = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 MergableCard currentCard = itemLine[i];
                 if (currentCard)
@@ -1044,8 +1044,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(j, i);
                 }
@@ -1061,8 +1061,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(3 - j, i);
                 }
@@ -1078,8 +1078,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, j);
                 }
@@ -1095,8 +1095,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, 3 - j);
                 }
@@ -1115,9 +1115,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetEmptyCount()
         {
             int emptyCount = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1135,9 +1135,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetCardCount()
         {
             int count = LINE_COUNT * LINE_COUNT;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1168,9 +1168,9 @@ namespace EvlaLio.SubGames.Sub2048
                 return -Vector2Int.one;
             }
             int index = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1194,9 +1194,9 @@ namespace EvlaLio.SubGames.Sub2048
         public Vector2Int GetCardPos(MergableCard card)
         {
             Vector2Int pos = -Vector2Int.one;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard cellCard = CardArray[i][j];
                     if (cellCard && card == cellCard)
@@ -1226,9 +1226,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetMaxCardValue()
         {
             int max = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
@@ -1248,9 +1248,9 @@ namespace EvlaLio.SubGames.Sub2048
         {
             // A min of 0 means no number card was found yet. This also assumes mValue is never 0.
             int min = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
@@ -1269,9 +1269,9 @@ namespace EvlaLio.SubGames.Sub2048
         private List<MergableCard> GetAllCards()
         {
             List<MergableCard> list = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -1289,9 +1289,9 @@ namespace EvlaLio.SubGames.Sub2048
         public List<NumberCard> GetAllNumberCards()
         {
             List<NumberCard> list = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] && CardArray[i][j] is NumberCard)
                     {
@@ -1310,9 +1310,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetLowValueCardCount(int value)
         {
             var allnums = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (!card || !(card is NumberCard))
@@ -1346,9 +1346,9 @@ namespace EvlaLio.SubGames.Sub2048
             int maxValue = GetMaxCardValue();
             List<NumberCard> allmax = new List<NumberCard>();
             Dictionary<NumberCard, Vector2Int> maxCardDic = new Dictionary<NumberCard, Vector2Int>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
@@ -1376,9 +1376,9 @@ namespace EvlaLio.SubGames.Sub2048
         {
             allNumberSum = 0;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
@@ -1404,9 +1404,9 @@ namespace EvlaLio.SubGames.Sub2048
             int maxV = GetMaxCardValue();
             //这是第几个单位，也就是单位的索引
             int valueUnit = (minV > maxV - 16 ? minV : maxV - 16) / 10;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
@@ -1464,10 +1464,10 @@ namespace EvlaLio.SubGames.Sub2048
             bool isBottom = corner >= 2; //是不是在下边行
             bool isReverse = (corner == 1 || corner == 3); //marix中的数据是不是倒序，行优先在右边逆序
             int j = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 int xStart = isBottom ? 3 - i : i;
-                for (int k = 0; k < 4; k++)
+                for (int k = 0; k < LINE_COUNT; k++)
                 {
                     // This makes a snake path: alternate rows go the other way, so the order of
                     // cells stays adjacent. isReverse decides whether even rows run from left to

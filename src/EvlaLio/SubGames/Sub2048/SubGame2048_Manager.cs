@@ -47,7 +47,7 @@ namespace EvlaLio.SubGames.Sub2048
         /// 卡片数组, X代表行, Y代表列. X: 里层列表为一列; Y: 里层下标为该列行下标索引
         /// </summary>
         public MergableCard[][] CardArray = new MergableCard[][]
-            { new MergableCard[4], new MergableCard[4], new MergableCard[4], new MergableCard[4] };
+            { new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT] };
         public List<MergableCard> PreviewCardArray;
         #endregion
 
@@ -235,14 +235,14 @@ namespace EvlaLio.SubGames.Sub2048
         public void RemapByConvertedCardArray(int[][] convertedCardArray)
         {
             ClearAllCard();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (convertedCardArray[i][j] > 0) // 数值不确定
                     {
                         MergableCard instance = CreateCard(0);
-                        instance.SetPosition(slots[i * 4 + j].position);
+                        instance.SetPosition(slots[i * LINE_COUNT + j].position);
                         (instance as NumberCard).SetValue_Instance(convertedCardArray[i][j]); // 数值不确定
                         instance.showBoard?.PlayGenerateAnimation();
                         CardArray[i][j] = instance;
@@ -255,7 +255,7 @@ namespace EvlaLio.SubGames.Sub2048
                         if (index < effectCardLibrary.Count)
                         {
                             MergableCard instance = CreateCard(effectCardLibrary[index]); // 超过了卡片预制数量
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.showBoard?.PlayGenerateAnimation();
                             CardArray[i][j] = instance;
                         }
@@ -341,7 +341,7 @@ namespace EvlaLio.SubGames.Sub2048
             MergableCard newCard = CreateCard(newCard_pre);
             int x = emptyPos.x;
             int y = emptyPos.y;
-            newCard.SetPosition(slots[x * 4 + y].position);
+            newCard.SetPosition(slots[x * LINE_COUNT + y].position);
             if (newCard as NumberCard)
             {
                 (newCard as NumberCard).SetValue_Instance((newCard as NumberCard).mValue + level - 1);
@@ -373,9 +373,9 @@ namespace EvlaLio.SubGames.Sub2048
         }
         public void ClearAllCard()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -397,9 +397,9 @@ namespace EvlaLio.SubGames.Sub2048
         #region 定点清除：瞬发
         public void ClearValueCard(int value)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (card && card as NumberCard)
@@ -434,9 +434,9 @@ namespace EvlaLio.SubGames.Sub2048
             // but stay visible until their turn.
             isCardMoving = true;
             Debug.Log("清除卡片中,不可移动");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (card && card as NumberCard)
@@ -521,29 +521,29 @@ namespace EvlaLio.SubGames.Sub2048
             if (undoDatas.Count > 0 && undoDatas[0] != null && undoDatas[0].convertedCardArray != null)
             {
                 ClearAllCard();
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < LINE_COUNT; i++)
                 {
-                    for (int j = 0; j < 4; j++)
+                    for (int j = 0; j < LINE_COUNT; j++)
                     {
                         // Positive entries are number-card levels, recreated from prefab 0 and
                         // then set to the stored level.
                         if (undoDatas[0].convertedCardArray[i][j] > 0) // 数值不确定
                         {
                             NumberCard instance = CreateCard(0) as NumberCard;
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.SetValue_Instance(undoDatas[0].convertedCardArray[i][j]); // 数值不确定
                             CardArray[i][j] = instance;
                         }
                         else if (undoDatas[0].convertedCardArray[i][j] == -1) // 超过了卡片预制数量
                         {
                             MergableCard instance = CreateCard(2);
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             CardArray[i][j] = instance;
                         }
                         else if (undoDatas[0].convertedCardArray[i][j] == -2)
                         {
                             MergableCard instance = CreateCard(3);
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             CardArray[i][j] = instance;
                         }
                     }
@@ -581,11 +581,11 @@ namespace EvlaLio.SubGames.Sub2048
             }
             int[][] newArray = new int[][]
             {
-                new int[4],new int[4],new int[4],new int[4]
+                new int[LINE_COUNT],new int[LINE_COUNT],new int[LINE_COUNT],new int[LINE_COUNT]
             };
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -627,8 +627,8 @@ namespace EvlaLio.SubGames.Sub2048
         /// <returns></returns>
         bool CheckLine(Vector2Int[] axisValues)
         {
-            MergableCard[] CardLine = new MergableCard[4];
-            for (int i = 0; i < 4; i++)
+            MergableCard[] CardLine = new MergableCard[LINE_COUNT];
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 CardLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
             }
@@ -644,7 +644,7 @@ namespace EvlaLio.SubGames.Sub2048
             int startIndex = -1; // 从数组中找到的第一个空位索引
             MergableCard lastCard = null; // 检查合并的卡片变量
             int cardCount = 0; // 移动后不算空位的卡片数量
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 MergableCard currentCard = CardLine[i];
                 if (currentCard)
@@ -685,12 +685,12 @@ namespace EvlaLio.SubGames.Sub2048
         // 传入坐标换位器而不是坐标数组：坐标结果不一定跟RectTransform数组中的下标匹配，只有顺序一致才可以；主要考虑到移动方向的问题
         {
             //通过坐标数组生成各个方向的卡片队列
-            MergableCard[] CardLine = new MergableCard[4];
-            RectTransform[] slotLine = new RectTransform[4];
-            for (int i = 0; i < 4; i++)
+            MergableCard[] CardLine = new MergableCard[LINE_COUNT];
+            RectTransform[] slotLine = new RectTransform[LINE_COUNT];
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 CardLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
-                slotLine[i] = slots[axisValues[i].x * 4 + axisValues[i].y];
+                slotLine[i] = slots[axisValues[i].x * LINE_COUNT + axisValues[i].y];
             }
             // 发生移动合并的卡片
             //移动检查卡片
@@ -704,7 +704,7 @@ namespace EvlaLio.SubGames.Sub2048
             int mergeCount_Local = 0;
 
             //循环执行检查
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 MergableCard currentCard = CardLine[i];
                 if (currentCard) // 卡片存在
@@ -804,7 +804,7 @@ namespace EvlaLio.SubGames.Sub2048
             }
             // CardArray is updated immediately, before animations finish, so later logic in the
             // same frame already sees the final layout.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 CardArray[axisValues[i].x][axisValues[i].y] = CardLine[i];
             }
@@ -823,10 +823,10 @@ namespace EvlaLio.SubGames.Sub2048
         #region 算术
         public bool GetCanMoveUp()
         {
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < LINE_COUNT; y++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int x = 0; x < 4; x++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int x = 0; x < LINE_COUNT; x++)
                 {
                     axisValues[x] = new Vector2Int(x, y); // 从左到右两两比对检查是否可以执行操作
                 }
@@ -839,10 +839,10 @@ namespace EvlaLio.SubGames.Sub2048
         }
         public bool GetCanMoveDown()
         {
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < LINE_COUNT; y++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int x = 0; x < 4; x++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int x = 0; x < LINE_COUNT; x++)
                 {
                     axisValues[x] = new Vector2Int(3 - x, y); // 从右到左两两比对检查是否可以执行操作
                 }
@@ -855,10 +855,10 @@ namespace EvlaLio.SubGames.Sub2048
         }
         public bool GetCanMoveLeft()
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < LINE_COUNT; x++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int y = 0; y < 4; y++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int y = 0; y < LINE_COUNT; y++)
                 {
                     axisValues[y] = new Vector2Int(x, y); // 从上到下两两比对检查是否可以执行操作
                 }
@@ -871,10 +871,10 @@ namespace EvlaLio.SubGames.Sub2048
         }
         public bool GetCanMoveRight()
         {
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < LINE_COUNT; x++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int y = 0; y < 4; y++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int y = 0; y < LINE_COUNT; y++)
                 {
                     axisValues[y] = new Vector2Int(x, 3 - y); // 从下到上两两比对检查是否可以执行操作
                 }
@@ -890,9 +890,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetEmptyCount()
         {
             int emptyCount = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -907,9 +907,9 @@ namespace EvlaLio.SubGames.Sub2048
         {
             int cardCount = 0;
             cardCount = 16; // 初始总卡片操作16
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -996,9 +996,9 @@ namespace EvlaLio.SubGames.Sub2048
             else
             {
                 int count = 0;
-                for (int x = 0; x < 4; x++)
+                for (int x = 0; x < LINE_COUNT; x++)
                 {
-                    for (int y = 0; y < 4; y++)
+                    for (int y = 0; y < LINE_COUNT; y++)
                     {
                         // 通过卡片数组，发现空位且匹配随机数时
                         if (CardArray[x][y] == null)
@@ -1020,9 +1020,9 @@ namespace EvlaLio.SubGames.Sub2048
         public Vector2Int GetCardPos(MergableCard card)
         {
             Vector2Int emptyPos = -Vector2Int.one;
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < LINE_COUNT; x++)
             {
-                for (int y = 0; y < 4; y++)
+                for (int y = 0; y < LINE_COUNT; y++)
                 {
                     MergableCard instanceCard = CardArray[x][y];
                     if (instanceCard && card == instanceCard)
@@ -1052,9 +1052,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetMaxCardValue()
         {
             int maxValue = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] as NumberCard)
                     {
@@ -1076,9 +1076,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetMinCardValue()
         {
             int minValue = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] as NumberCard)
                     {
@@ -1103,9 +1103,9 @@ namespace EvlaLio.SubGames.Sub2048
         List<MergableCard> GetAllCards()
         {
             List<MergableCard> cards = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -1123,9 +1123,9 @@ namespace EvlaLio.SubGames.Sub2048
         public List<NumberCard> GetAllNumberCards()
         {
             List<NumberCard> numberCards = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] && CardArray[i][j] as NumberCard)
                     {
@@ -1149,9 +1149,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetLowValueCardCount(int value)
         {
             List<NumberCard> cards = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (card && card as NumberCard)
@@ -1187,9 +1187,9 @@ namespace EvlaLio.SubGames.Sub2048
             int maxCardValue = GetMaxCardValue();
             List<NumberCard> maxCards = new List<NumberCard>();
             Dictionary<NumberCard, Vector2Int> maxCardDic = new Dictionary<NumberCard, Vector2Int>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] as NumberCard)
                     {
@@ -1216,9 +1216,9 @@ namespace EvlaLio.SubGames.Sub2048
         void GetWholeValue()
         {
             allNumberSum = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] as NumberCard)
                     {
@@ -1240,9 +1240,9 @@ namespace EvlaLio.SubGames.Sub2048
             // 2^(level-10) and the suffix is "K".
             int valueUnit = (minValue > maxValue - 16 ? minValue : maxValue - 16) / 10;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] as NumberCard)
                     {
@@ -1300,10 +1300,10 @@ namespace EvlaLio.SubGames.Sub2048
             bool isBottom = corner >= 2;
             bool isReverse = corner == 1 || corner == 3;
             int index = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 int x = isBottom ? 3 - i : i;
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     // Snake order: alternate rows run in opposite directions, so consecutive
                     // positions stay adjacent. For corner 0, row 0 runs y=3..0 and row 1 runs
@@ -1521,10 +1521,10 @@ namespace EvlaLio.SubGames.Sub2048
                 return;
             }
             int mergeCount_Local = 0;
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < LINE_COUNT; y++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int x = 0; x < 4; x++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int x = 0; x < LINE_COUNT; x++)
                 {
                     // x runs from 0, so cards collect toward x = 0.
                     axisValues[x] = new Vector2Int(x, y); // 从左到右两两比对检查是否可以执行操作
@@ -1549,10 +1549,10 @@ namespace EvlaLio.SubGames.Sub2048
                 return;
             }
             int mergeCount_Local = 0;
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < LINE_COUNT; y++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int x = 0; x < 4; x++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int x = 0; x < LINE_COUNT; x++)
                 {
                     // x runs from 3, so cards collect toward x = 3.
                     axisValues[x] = new Vector2Int(3 - x, y); // 从右到左两两比对检查是否可以执行操作
@@ -1576,10 +1576,10 @@ namespace EvlaLio.SubGames.Sub2048
                 return;
             }
             int mergeCount_Local = 0;
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < LINE_COUNT; x++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int y = 0; y < 4; y++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int y = 0; y < LINE_COUNT; y++)
                 {
                     axisValues[y] = new Vector2Int(x, y); // 从上到下两两比对检查是否可以执行操作
                 }
@@ -1603,10 +1603,10 @@ namespace EvlaLio.SubGames.Sub2048
                 return;
             }
             int mergeCount_Local = 0;
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < LINE_COUNT; x++)
             {
-                Vector2Int[] axisValues = new Vector2Int[4]; // 坐标归并器
-                for (int y = 0; y < 4; y++)
+                Vector2Int[] axisValues = new Vector2Int[LINE_COUNT]; // 坐标归并器
+                for (int y = 0; y < LINE_COUNT; y++)
                 {
                     // y runs from 3, so cards collect toward y = 3.
                     axisValues[y] = new Vector2Int(x, 3 - y); // 从下到上两两比对检查是否可以执行操作
@@ -1675,9 +1675,9 @@ namespace EvlaLio.SubGames.Sub2048
                 return;
             }
             List<MergableCard> list = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -1694,7 +1694,7 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 MergableCard card = list[i];
                 Vector2Int pos = positions[i];
-                RectTransform slot = slots[pos.x * 4 + pos.y];
+                RectTransform slot = slots[pos.x * LINE_COUNT + pos.y];
                 card.SetPosition(slot);
                 CardArray[pos.x][pos.y] = card;
                 // Cards are hidden after placement and revealed one by one below, so the board
