@@ -1466,14 +1466,14 @@ namespace EvlaLio.SubGames.Sub2048
             int j = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                int xStart = isBottom ? 3 - i : i;
+                int x = isBottom ? 3 - i : i;
                 for (int k = 0; k < LINE_COUNT; k++)
                 {
                     // This makes a snake path: alternate rows go the other way, so the order of
                     // cells stays adjacent. isReverse decides whether even rows run from left to
                     // right.
-                    int yStart = (isReverse == (i % 2 != 0)) ? k : 3 - k;
-                    poses[j] = new Vector2Int(xStart, yStart);
+                    int y = (isReverse == (i % 2 != 0)) ? k : 3 - k;
+                    poses[j] = new Vector2Int(x, y);
                     j++;
                 }
             }

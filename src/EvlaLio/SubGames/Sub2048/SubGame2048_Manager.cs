@@ -1019,7 +1019,7 @@ namespace EvlaLio.SubGames.Sub2048
         }
         public Vector2Int GetCardPos(MergableCard card)
         {
-            Vector2Int emptyPos = -Vector2Int.one;
+            Vector2Int pos = -Vector2Int.one;
             for (int x = 0; x < LINE_COUNT; x++)
             {
                 for (int y = 0; y < LINE_COUNT; y++)
@@ -1031,7 +1031,7 @@ namespace EvlaLio.SubGames.Sub2048
                     }
                 }
             }
-            return emptyPos;
+            return pos;
         }
 
         // 返回存储最高分数的存储变量
