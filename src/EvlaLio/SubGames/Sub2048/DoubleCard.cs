@@ -10,17 +10,16 @@ namespace EvlaLio.SubGames.Sub2048 {
         /// </summary>
         public override void ExcuteMergeEffect(MergableCard TriggerCard, ref UnityAction onMergeEnd, ref UnityAction onMoveEnd)
         {
-            var t = TriggerCard;
-            if (t is NumberCard)
+            if (TriggerCard is NumberCard)
             {
-                var t_numberCard = TriggerCard as NumberCard;
-                t_numberCard.DoubleValue();
+                var numberCard = TriggerCard as NumberCard;
+                numberCard.DoubleValue();
                 onMoveEnd += delegate {
                     // The card may be destroyed before the callback runs. The failure is logged
                     // and swallowed.
                     try
                     {
-                        t_numberCard?.Show();
+                        numberCard?.Show();
                     }
                     catch (System.Exception)
                     {

@@ -41,7 +41,7 @@ namespace EvlaLio.SubGames.Sub2048
         /// <summary>
         /// Cells are indexed [row][column], and slots use the flat index row*4+column.
         /// </summary>
-        public MergableCard[][] CardArray = new MergableCard[][] { new MergableCard[4], new MergableCard[4], new MergableCard[4], new MergableCard[4] };
+        public MergableCard[][] CardArray = new MergableCard[][] { new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT], new MergableCard[LINE_COUNT] };
 
         public int maxValue;
         public int level = 1;
@@ -195,9 +195,9 @@ namespace EvlaLio.SubGames.Sub2048
             }
 
             List<MergableCard> cards = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -213,15 +213,15 @@ namespace EvlaLio.SubGames.Sub2048
             });
 
             // Cards are sorted from high to low and placed along the snake path. Up to 16 cards
-            // fit, since preValues has one entry per cell.
-            Vector2Int[] preValues = GetSOrderPositions(corner);
+            // fit, since positions has one entry per cell.
+            Vector2Int[] positions = GetSOrderPositions(corner);
             for (int i = 0; i < cards.Count; i++)
             {
                 MergableCard card = cards[i];
-                Vector2Int pre = preValues[i];
-                RectTransform slot = slots[pre.x * 4 + pre.y];
+                Vector2Int pos = positions[i];
+                RectTransform slot = slots[pos.x * LINE_COUNT + pos.y];
                 card.SetPosition(slot);
-                CardArray[pre.x][pre.y] = card;
+                CardArray[pos.x][pos.y] = card;
                 card.gameObject.SetActive(false);
             }
 
@@ -283,11 +283,11 @@ namespace EvlaLio.SubGames.Sub2048
             Comand_Do();
 
             Dictionary<NumberCard, Vector2Int> maxCards = GetMaxCards();
-            Vector2Int emptyPos = Vector2Int.zero;
+            Vector2Int positionSum = Vector2Int.zero;
             int i = 0;
             foreach (var card in maxCards)
             {
-                emptyPos += card.Value;
+                positionSum += card.Value;
                 if (i++ == 0)
                 {
                     // Only the first largest card loses one value step. This happens after the
@@ -300,7 +300,7 @@ namespace EvlaLio.SubGames.Sub2048
             // The largest cards are averaged into a centre point, and the board is re-sorted
             // toward the nearest corner. Example: maxima at (0,3) and (1,3) give (0.5,3), which is
             // corner 1.
-            int corner = GetPositionCorner(emptyPos.x / (float)maxCards.Count, emptyPos.y / (float)maxCards.Count);
+            int corner = GetPositionCorner(positionSum.x / (float)maxCards.Count, positionSum.y / (float)maxCards.Count);
             Sort(corner);
         }
 
@@ -367,11 +367,11 @@ namespace EvlaLio.SubGames.Sub2048
                 evt_onMoveEnd.Invoke();
             });
 
-            MergableCard card1 = null;
+            MergableCard nextCard = null;
             Vector2Int randomPos = GetRandomEmptyPos();
             // The next card comes from the spawner queue and is placed in a random empty cell.
-            card1 = spawner.GetNextCard();
-            var newCard = GenerateSpecialCard(card1, randomPos);
+            nextCard = spawner.GetNextCard();
+            var newCard = GenerateSpecialCard(nextCard, randomPos);
             newCard.gameObject.SetActive(false);
 
             if (useDrawCardEffect)
@@ -427,8 +427,8 @@ namespace EvlaLio.SubGames.Sub2048
             for (int i = 0; i < LINE_COUNT; i++)
             {
                 // A column is read from top to bottom, so index 0, at row 0, is the target edge.
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(j, i);
                 }
@@ -450,8 +450,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     // The rows are listed in reverse, so the same MoveLine packs cards toward row
                     // 3.
@@ -475,8 +475,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, j);
                 }
@@ -498,8 +498,8 @@ namespace EvlaLio.SubGames.Sub2048
             int tempMerge = 0;
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, 3 - j);
                 }
@@ -545,14 +545,14 @@ namespace EvlaLio.SubGames.Sub2048
         public void RemapByConvertedCardArray(int[][] convertedCardArray)
         {
             ClearAllCard();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (convertedCardArray[i][j] > 0)
                     {
                         var instance = CreateCard(spawner.GetCard(0)) as NumberCard;
-                        instance.SetPosition(slots[i * 4 + j].position);
+                        instance.SetPosition(slots[i * LINE_COUNT + j].position);
                         instance.SetValue_Instance(convertedCardArray[i][j]);
                         instance.showBoard?.PlayGenerateAnimation();
                         CardArray[i][j] = instance;
@@ -562,7 +562,7 @@ namespace EvlaLio.SubGames.Sub2048
                         var instance = CreateCard(spawner.GetCard(convertedCardArray[i][j]));
                         if (instance)
                         {
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.showBoard?.PlayGenerateAnimation();
                             CardArray[i][j] = instance;
                         }
@@ -607,8 +607,7 @@ namespace EvlaLio.SubGames.Sub2048
                 Debug.Log("没有空位了");
                 return null;
             }
-            MergableCard card_pre = spawner.GetCard(0);
-            return GenerateSpecialCard(card_pre);
+            return GenerateSpecialCard(spawner.GetCard(0));
         }
 
         private MergableCard GenerateSpecialCard(MergableCard newCard_pre)
@@ -640,7 +639,7 @@ namespace EvlaLio.SubGames.Sub2048
             MergableCard card = CreateCard(newCard_pre);
             int x = emptyPos.x;
             int y = emptyPos.y;
-            card.SetPosition(slots[x * 4 + y].position);
+            card.SetPosition(slots[x * LINE_COUNT + y].position);
             // A number card starts higher by level-1, so new cards grow with the level. An effect
             // card instead runs its generation effect once it is on the grid.
             if (card is NumberCard)
@@ -650,9 +649,9 @@ namespace EvlaLio.SubGames.Sub2048
             }
             else
             {
-                EffectCard equip = card as EffectCard;
+                EffectCard effectCard = card as EffectCard;
                 CardArray[x][y] = card;
-                equip.ExcuteGenerateEffect();
+                effectCard.ExcuteGenerateEffect();
             }
             return card;
         }
@@ -670,9 +669,9 @@ namespace EvlaLio.SubGames.Sub2048
         /// </summary>
         public void ClearAllCard()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -699,9 +698,9 @@ namespace EvlaLio.SubGames.Sub2048
             List<MergableCard> removedList = new List<MergableCard>();
             isCardMoving = true;
             Debug.Log("清除卡片中,不可移动");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (!card || !(card is NumberCard))
@@ -783,22 +782,22 @@ namespace EvlaLio.SubGames.Sub2048
             if (undoDatas.Count > 0 && undoDatas[0] != null && undoDatas[0].convertedCardArray != null)
             {
                 ClearAllCard();
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < LINE_COUNT; i++)
                 {
-                    for (int j = 0; j < 4; j++)
+                    for (int j = 0; j < LINE_COUNT; j++)
                     {
                         int index = undoDatas[0].convertedCardArray[i][j];
                         if (index > 0)
                         {
                             var instance = CreateCard(0) as NumberCard;
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             instance.SetValue_Instance(index);
                             CardArray[i][j] = instance;
                         }
                         else if (index <= -1)
                         {
                             var instance = CreateCard(index);
-                            instance.SetPosition(slots[i * 4 + j].position);
+                            instance.SetPosition(slots[i * LINE_COUNT + j].position);
                             CardArray[i][j] = instance;
                         }
                     }
@@ -827,15 +826,15 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 return null;
             }
-            int[][] temp = new int[][] { new int[4], new int[4], new int[4], new int[4], };
-            for (int i = 0; i < 4; i++)
+            int[][] converted = new int[][] { new int[LINE_COUNT], new int[LINE_COUNT], new int[LINE_COUNT], new int[LINE_COUNT], };
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
-                    temp[i][j] = spawner.ConvertCardToIndex(CardArray[i][j]);
+                    converted[i][j] = spawner.ConvertCardToIndex(CardArray[i][j]);
                 }
             }
-            return temp;
+            return converted;
         }
 
         #endregion 记录行动栈
@@ -847,8 +846,8 @@ namespace EvlaLio.SubGames.Sub2048
         /// </summary>
         private bool CheckLine(Vector2Int[] axisValues)
         {
-            MergableCard[] itemLine = new MergableCard[4];
-            for (int i = 0; i < 4; i++)
+            MergableCard[] itemLine = new MergableCard[LINE_COUNT];
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 itemLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
             }
@@ -880,8 +879,7 @@ namespace EvlaLio.SubGames.Sub2048
                     {
                         // The merge check is done in both orders because CanMergeCard may not be
                         // symmetric between card types. MoveLine uses the same two-way test.
-                        bool any = lastCard.CanMergeCard(currentCard) || currentCard.CanMergeCard(lastCard);
-                        if (any)
+                        if (lastCard.CanMergeCard(currentCard) || currentCard.CanMergeCard(lastCard))
                         {
                             cardCount--;
                             return true;
@@ -904,12 +902,12 @@ namespace EvlaLio.SubGames.Sub2048
         /// <param name="axisValues"></param>
         private void MoveLine(Vector2Int[] axisValues, ref UnityAction onMergeEnd, ref UnityAction onMoveEnd, out int mergeCount)
         {
-            MergableCard[] itemLine = new MergableCard[4];
-            RectTransform[] slotLine = new RectTransform[4];
+            MergableCard[] itemLine = new MergableCard[LINE_COUNT];
+            RectTransform[] slotLine = new RectTransform[LINE_COUNT];
             for (int i = 0; i < LINE_COUNT; i++)
             {
                 itemLine[i] = CardArray[axisValues[i].x][axisValues[i].y];
-                slotLine[i] = slots[axisValues[i].x * 4 + axisValues[i].y];
+                slotLine[i] = slots[axisValues[i].x * LINE_COUNT + axisValues[i].y];
             }
 
             MergableCard lastCard = null;
@@ -917,7 +915,7 @@ namespace EvlaLio.SubGames.Sub2048
             int mergeCount_Temp = 0;
 
             int moveIndex = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
                 MergableCard currentCard = itemLine[i];
                 if (currentCard)
@@ -941,38 +939,38 @@ namespace EvlaLio.SubGames.Sub2048
                             bool lastToCurrent = lastCard.CanMergeCard(currentCard);
                             remainedCard = lastToCurrent ? lastCard : currentCard;
                             deleteCard = !lastToCurrent ? lastCard : currentCard;
-                            var tempRemaindedCard = remainedCard.MergeCard(deleteCard, ref onMergeEnd, ref onMoveEnd);
+                            var mergedCard = remainedCard.MergeCard(deleteCard, ref onMergeEnd, ref onMoveEnd);
                             // MergeCard can return null when both cards are used up. The slot then
                             // stays empty, so cardCount drops once more and the next card slides
                             // into moveIndex.
-                            if (!tempRemaindedCard)
+                            if (!mergedCard)
                             {
                                 cardCount--;
                             }
                             itemLine[i] = null;
-                            itemLine[moveIndex] = tempRemaindedCard;
+                            itemLine[moveIndex] = mergedCard;
                             currentCard.MovePosition(slotLine[moveIndex].position, moveDuration);
                             var _lastCard = lastCard;
                             var _CurrentCard = currentCard;
                             onMoveEnd += () =>
                             {
-                                if (tempRemaindedCard)
+                                if (mergedCard)
                                 {
                                     // The direction is the line's step vector from axisValues[0]
                                     // to axisValues[1], rotated a quarter turn. The same formula
                                     // is used for the bounce animation of cards that only moved.
                                     Vector2Int gridDirection = new Vector2Int(axisValues[0].y - axisValues[1].y, axisValues[1].x - axisValues[0].x);
-                                    if (tempRemaindedCard is NumberCard)
+                                    if (mergedCard is NumberCard)
                                     {
-                                        var temp = tempRemaindedCard as NumberCard;
-                                        mergeScore += temp.number;
-                                        if (temp.mValue > maxValue)
+                                        var mergedNumberCard = mergedCard as NumberCard;
+                                        mergeScore += mergedNumberCard.number;
+                                        if (mergedNumberCard.mValue > maxValue)
                                         {
-                                            maxValue = temp.mValue;
+                                            maxValue = mergedNumberCard.mValue;
                                         }
                                     }
 
-                                    if (tempRemaindedCard != _CurrentCard)
+                                    if (mergedCard != _CurrentCard)
                                     {
                                         DeleteCard(_CurrentCard);
                                     }
@@ -1046,8 +1044,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(j, i);
                 }
@@ -1063,8 +1061,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(3 - j, i);
                 }
@@ -1080,8 +1078,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, j);
                 }
@@ -1097,8 +1095,8 @@ namespace EvlaLio.SubGames.Sub2048
         {
             for (int i = 0; i < LINE_COUNT; i++)
             {
-                Vector2Int[] axisValue = new Vector2Int[4];
-                for (int j = 0; j < 4; j++)
+                Vector2Int[] axisValue = new Vector2Int[LINE_COUNT];
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     axisValue[j] = new Vector2Int(i, 3 - j);
                 }
@@ -1117,9 +1115,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetEmptyCount()
         {
             int emptyCount = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1137,9 +1135,9 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetCardCount()
         {
             int count = LINE_COUNT * LINE_COUNT;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1170,9 +1168,9 @@ namespace EvlaLio.SubGames.Sub2048
                 return -Vector2Int.one;
             }
             int index = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] == null)
                     {
@@ -1196,12 +1194,12 @@ namespace EvlaLio.SubGames.Sub2048
         public Vector2Int GetCardPos(MergableCard card)
         {
             Vector2Int pos = -Vector2Int.one;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
-                    MergableCard temp = CardArray[i][j];
-                    if (temp && card == temp)
+                    MergableCard cellCard = CardArray[i][j];
+                    if (cellCard && card == cellCard)
                     {
                         return new Vector2Int(i, j);
                     }
@@ -1228,16 +1226,16 @@ namespace EvlaLio.SubGames.Sub2048
         public int GetMaxCardValue()
         {
             int max = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (temp.mValue > max)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (numberCard.mValue > max)
                         {
-                            max = temp.mValue;
+                            max = numberCard.mValue;
                         }
                     }
                 }
@@ -1250,16 +1248,16 @@ namespace EvlaLio.SubGames.Sub2048
         {
             // A min of 0 means no number card was found yet. This also assumes mValue is never 0.
             int min = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (min == 0 || temp.mValue < min)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (min == 0 || numberCard.mValue < min)
                         {
-                            min = temp.mValue;
+                            min = numberCard.mValue;
                         }
                     }
                 }
@@ -1271,9 +1269,9 @@ namespace EvlaLio.SubGames.Sub2048
         private List<MergableCard> GetAllCards()
         {
             List<MergableCard> list = new List<MergableCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j])
                     {
@@ -1291,9 +1289,9 @@ namespace EvlaLio.SubGames.Sub2048
         public List<NumberCard> GetAllNumberCards()
         {
             List<NumberCard> list = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] && CardArray[i][j] is NumberCard)
                     {
@@ -1306,16 +1304,15 @@ namespace EvlaLio.SubGames.Sub2048
 
         private int GetAllNumberCardCount()
         {
-            var numbers = GetAllNumberCards();
-            return numbers.Count;
+            return GetAllNumberCards().Count;
         }
 
         public int GetLowValueCardCount(int value)
         {
             var allnums = new List<NumberCard>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     MergableCard card = CardArray[i][j];
                     if (!card || !(card is NumberCard))
@@ -1348,22 +1345,22 @@ namespace EvlaLio.SubGames.Sub2048
         {
             int maxValue = GetMaxCardValue();
             List<NumberCard> allmax = new List<NumberCard>();
-            Dictionary<NumberCard, Vector2Int> dics = new Dictionary<NumberCard, Vector2Int>();
-            for (int i = 0; i < 4; i++)
+            Dictionary<NumberCard, Vector2Int> maxCardDic = new Dictionary<NumberCard, Vector2Int>();
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        if (temp.mValue == maxValue)
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        if (numberCard.mValue == maxValue)
                         {
-                            dics.Add(temp, new Vector2Int(i, j));
+                            maxCardDic.Add(numberCard, new Vector2Int(i, j));
                         }
                     }
                 }
             }
-            return dics;
+            return maxCardDic;
         }
 
         /// <summary>
@@ -1379,14 +1376,14 @@ namespace EvlaLio.SubGames.Sub2048
         {
             allNumberSum = 0;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
-                        allNumberSum += temp.number;
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
+                        allNumberSum += numberCard.number;
                     }
                 }
             }
@@ -1401,46 +1398,46 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The suffix table has 12 entries and index 0 is the empty suffix. The wrap-around
             // below divides by 11, which is the count of non-empty suffixes.
-            string[] unit = new string[] { "", "K", "M", "G", "T", "P", "E", "Z", "Y", "B", "N", "D", };
+            string[] units = new string[] { "", "K", "M", "G", "T", "P", "E", "Z", "Y", "B", "N", "D", };
 
             int minV = GetMinCardValue();
             int maxV = GetMaxCardValue();
             //这是第几个单位，也就是单位的索引
             int valueUnit = (minV > maxV - 16 ? minV : maxV - 16) / 10;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < LINE_COUNT; j++)
                 {
                     if (CardArray[i][j] is NumberCard)
                     {
-                        NumberCard temp = CardArray[i][j] as NumberCard;
+                        NumberCard numberCard = CardArray[i][j] as NumberCard;
                         // Each card adds 2^(mValue - unit*10), cut to int, so a card far below the
                         // unit adds 0. Example: unit 2 and mValue 15 gives 2^-5, which becomes 0.
-                        value += (int)CalculateValueByUnit(temp.mValue, valueUnit);
+                        value += (int)CalculateValueByUnit(numberCard.mValue, valueUnit);
                     }
                 }
             }
 
-            string tempUnit = null;
-            if (valueUnit < unit.Length)
+            string unitString = null;
+            if (valueUnit < units.Length)
             {
-                tempUnit += unit[valueUnit];
+                unitString += units[valueUnit];
             }
             else
             {
                 // Past the end of the table the last suffix is repeated once for every 11 steps
                 // and the remainder is added after it. Example: valueUnit 25 gives "DD" plus
-                // unit[3], so "DDG".
-                int counter = valueUnit / (unit.Length - 1);
+                // units[3], so "DDG".
+                int counter = valueUnit / (units.Length - 1);
                 for (int i = 0; i < counter; i++)
                 {
-                    tempUnit += unit[unit.Length - 1];
+                    unitString += units[units.Length - 1];
                 }
-                int rest = valueUnit % (unit.Length - 1);
-                tempUnit += unit[rest];
+                int rest = valueUnit % (units.Length - 1);
+                unitString += units[rest];
             }
 
-            allNumberSum_EINumber = value.ToString() + tempUnit;
+            allNumberSum_EINumber = value.ToString() + unitString;
             superSum = new SuperNumber { value = value, unit = valueUnit };
         }
 
@@ -1464,19 +1461,19 @@ namespace EvlaLio.SubGames.Sub2048
             }
 
             Vector2Int[] poses = new Vector2Int[LINE_COUNT * LINE_COUNT];
-            bool isheng = corner >= 2; //是不是在下边行
+            bool isBottom = corner >= 2; //是不是在下边行
             bool isReverse = (corner == 1 || corner == 3); //marix中的数据是不是倒序，行优先在右边逆序
             int j = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < LINE_COUNT; i++)
             {
-                int xStart = isheng ? 3 - i : i;
-                for (int k = 0; k < 4; k++)
+                int x = isBottom ? 3 - i : i;
+                for (int k = 0; k < LINE_COUNT; k++)
                 {
                     // This makes a snake path: alternate rows go the other way, so the order of
                     // cells stays adjacent. isReverse decides whether even rows run from left to
                     // right.
-                    int yStart = (isReverse == (i % 2 != 0)) ? k : 3 - k;
-                    poses[j] = new Vector2Int(xStart, yStart);
+                    int y = (isReverse == (i % 2 != 0)) ? k : 3 - k;
+                    poses[j] = new Vector2Int(x, y);
                     j++;
                 }
             }
