@@ -916,11 +916,11 @@ namespace EvlaLio.Games.YI2048
 
             if (behaviourType == 0)
             {
-                foreach (var item2 in behaviourComments)
+                foreach (var item in behaviourComments)
                 {
-                    if (item2.type3 == targetAnimalCardType)
+                    if (item.type3 == targetAnimalCardType)
                     {
-                        matchedComments.Add(item2);
+                        matchedComments.Add(item);
                     }
                 }
                 targetAnimalCardData = targetAnimalCard.cardData;
@@ -997,11 +997,11 @@ namespace EvlaLio.Games.YI2048
                     targetAnimalCardData = (gameController.GetRandomNumberCard() as BigBossNumberCard).cardData;
                 }
                 matchedComments.Clear();
-                foreach (var item3 in behaviourComments)
+                foreach (var item in behaviourComments)
                 {
-                    if (item3.type3 == reportType)
+                    if (item.type3 == reportType)
                     {
-                        matchedComments.Add(item3);
+                        matchedComments.Add(item);
                     }
                 }
                 cd = matchedComments.GetRandomItem();
