@@ -41,6 +41,7 @@ namespace Game.Tests
                 System.Threading.Thread.Sleep(5);
                 play.Session.Run(1f / 60f);
             }
+            play.Session.Run(1f / 60f); // the answer lands after the frame's Update; the next frame shows it
         }
 
         // ---- G11 ----
